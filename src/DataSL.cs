@@ -6,6 +6,19 @@ namespace xdmgr
     public class DataSL
     {
         /// <summary>
+        /// Product types of the QC register, and the fields of the six-field "|" strings that
+        /// dbSL.ToBvStrings and ToTangibleStrings build: [0] positive mark, [1] symbol unit (the
+        /// count for tangible), [2] English description, [3] Chinese description (the
+        /// suggestion), [4] conventional unit (mmol/L), [5] the reference list.
+        /// </summary>
+        public static class commService
+        {
+            public enum QcProductType { SQL_4 = 0, SQL_8 = 1, SQL_10 = 2 }
+            public enum BvDetectInfoIndex { suggest = 3, mmol_L = 4, refer = 5 }
+            public enum TangibleDetectInfoIndex { count = 1, suggest = 3, refer = 5 }
+        }
+
+        /// <summary>
         /// 通过规则检查做什么
         /// </summary>
         public struct TestRuleInfo

@@ -11,8 +11,6 @@ using Publicdbtabs;
 using Sqlitepublicdbtabs;
 
 using xdmgr;
-using sldbtabs;
-using uddbtabs;
 
 namespace xdmgr
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UDB;
 using Urinedbtabs;
 using xconfig;
-using DataUrine;
+using static xdmgr.DataUrine;
 using xlog;
 using Sqlitepublicdbtabs;
 

@@ -1,11 +1,9 @@
-using DataComm;
-using DataSL;
+using static xdmgr.DataComm;
+using static xdmgr.DataSL;
 using LibCSharpSerialPort;
 using LibCSharpZip;
 using LibXLis;
-using sqlitepublicdbtabs;
 using Publicdbtabs;
-using Sl50DbTabs;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -14,15 +12,13 @@ using xconfig;
 using xjson;
 using xjson.sl1000;
 using System.Drawing;
-using udao;
 using static xconfig.sl;
 using xipucomm;
-using LIS.services.Lis;
 
 using xlog;
-using xlog.exception;
-using static DataSL.commService;
+using static xdmgr.DataSL.commService;
 using Result = LibXLis.Result;
+using PatientInfo = xdmgr.DataComm.PatientInfo;
 namespace xdmgr
 {
     public class matchsl

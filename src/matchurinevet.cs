@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using xclrlibs;
-using DataUrine;
+using static xdmgr.DataUrine;
 
 namespace xdmgr
 {
