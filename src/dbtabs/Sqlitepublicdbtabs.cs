@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+
+namespace Sqlitepublicdbtabs
+{
+    public class Iteminfo
+    {
+        public int id;
+        public string chinesename = "";
+        public int defaultnum;
+        public string englishname = "";
+        public int isshow;
+        public string itemname = "";
+        public int itemtype;
+        public int level;
+        public int parentitemtype;
+        public string simplename_cn = "";
+        public string simplename_en = "";
+        public int sortnum;
+        public string striptype = "";
+    }
+
+    public class IteminfoOP : UDB.UDBTable<Iteminfo>
+    {
+        public IteminfoOP() : base("ipu_sqlitepublic") { }
+
+        public List<Iteminfo> QueryByStripType(string s)
+        {
+            return Select("striptype = @p0 ORDER BY sortnum, id", s);
+        }
+    }
+
+    public class Referenceinfo
+    {
+        public int id;
+        public int animaltypeid;
+        public int iteminfoid;
+        public string referencerange = "";
+    }
+
+    public class ReferenceinfoOP : UDB.UDBTable<Referenceinfo>
+    {
+        public ReferenceinfoOP() : base("ipu_sqlitepublic") { }
+
+        public List<Referenceinfo> ByAnimalIdAndItemIds(int a, List<int> ids)
+        {
+            var args = new List<object> { a };
+            return Select("animaltypeid = @p0 AND iteminfoid IN (" + InList(ids, args) + ")", args.ToArray());
+        }
+
+        public List<Referenceinfo> ByAnimalTypeId(int a)
+        {
+            return Select("animaltypeid = @p0", a);
+        }
+
+        public int DeleteByAnimalTypeId(int a)
+        {
+            return Execute("DELETE FROM referenceinfo WHERE animaltypeid = @p0", a) < 0 ? -1 : 0;
+        }
+    }
+
+    public class Animaltypeinfo
+    {
+        public int id;
+        public string animaltype = "";
+        public string animaltype_cn = "";
+        public string animaltype_en = "";
+        public string animaltype_ru = "";
+    }
+
+    public class AnimaltypeinfoOP : UDB.UDBTable<Animaltypeinfo>
+    {
+        public AnimaltypeinfoOP() : base("ipu_sqlitepublic") { }
+
+        public Animaltypeinfo ByAnimalType(string s)
+        {
+            return SelectOne("animaltype = @p0", s);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+CREATE TABLE IF NOT EXISTS sampleinfo (
+  id INTEGER PRIMARY KEY AUTO_INCREMENT,
+  age DOUBLE,
+  ageunittype INT,
+  animaltype TEXT,
+  animaltypeid INT,
+  auditdoctor TEXT,
+  auditstate INT,
+  barcode TEXT,
+  category TEXT,
+  clinicaldiagnosis TEXT,
+  department TEXT,
+  detectdoctor TEXT,
+  detecttime TEXT,
+  gender INT,
+  name TEXT,
+  sampleid TEXT,
+  urinedataid INT
+);
+
+CREATE TABLE IF NOT EXISTS urinedata (
+  id INTEGER PRIMARY KEY AUTO_INCREMENT,
+  acr TEXT,
+  bil TEXT,
+  bld TEXT,
+  ca TEXT,
+  color TEXT,
+  cr TEXT,
+  glu TEXT,
+  ket TEXT,
+  ma TEXT,
+  nit TEXT,
+  pcr TEXT,
+  ph TEXT,
+  positiveitem TEXT,
+  pro TEXT,
+  sg TEXT,
+  turbidity TEXT,
+  uro TEXT,
+  vc TEXT,
+  wbc TEXT
+);
