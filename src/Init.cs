@@ -27,8 +27,8 @@ namespace xdmgr
         /// <returns></returns>
         public static void Release()
         {
-            if (mSL != null)
-                matchsl.mbObj.Release();
+            if (mBase != null)
+                mBase.Release();
 
             mSL = null;
         }
@@ -41,7 +41,7 @@ namespace xdmgr
         {
             string sRoot = xconfig.sl.GetPathRoot();
             // The source path is built by appending a subfolder to the root from configuration.
-            mBase = new matchbase(xconfig.sl.SLport, sRoot, sRoot + @"\Source");
+            mBase = new matchbase(xconfig.sl.SLport, sRoot, System.IO.Path.Combine(sRoot, "Source"));
         }
 
         /// <summary>

@@ -197,12 +197,12 @@ namespace xdmgr
 
                 Sldbtabs.Sampleinfo sampleInfo = new Sldbtabs.Sampleinfo()
                 {
-                    sampleuuid = result.sampleResult.sampleUuid == "" ? "AutoUUID_" + DateTime.Now.ToString("yyyyMMddhhmmss") : result.sampleResult.sampleUuid,//样本UUID
-                    sampleid = result.sampleResult.sampleID == "" ? "AutoID_" + DateTime.Now.ToString("yyyyMMddhhmmss") : result.sampleResult.sampleID,//样本条码，唯一
+                    sampleuuid = result.sampleResult.sampleUuid == "" ? "AutoUUID_" + DateTime.Now.ToString("yyyyMMddHHmmss") : result.sampleResult.sampleUuid,//样本UUID
+                    sampleid = result.sampleResult.sampleID == "" ? "AutoID_" + DateTime.Now.ToString("yyyyMMddHHmmss") : result.sampleResult.sampleID,//样本条码，唯一
                     barcode = result.sampleResult.barCode,   //试管ID
                     tubeno = (short)result.sampleResult.tubeNum,      //试管编号
                     tuberackno = (short)result.sampleResult.tubeRackNum, //试管架编号
-                    sampletime = Convert.ToDateTime(result.sampleResult.sampleTime == "" ? DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") : result.sampleResult.sampleTime),//取样时间
+                    sampletime = Convert.ToDateTime(result.sampleResult.sampleTime == "" ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") : result.sampleResult.sampleTime),//取样时间
                     devid = result.sampleResult.devUuid,//检测仪器Id
                     lot = result.sampleResult.lot,
                     state = (short)xconfig.sl.SLSampleState.DETECT_COMPLETE,//检测完成状态
@@ -321,7 +321,7 @@ namespace xdmgr
                 else
                 {
                     //如果复检规则是未复检 (1),则改为已复检状态(2)
-                    if (extinfo.reteststate == 1) extinfo.reteststate = 2;
+                    if (ruleInfo.reteststate == 1) ruleInfo.reteststate = 2;
                     //找到已存在的记录，则更新
                     int iUpdate = ruleOp.Update(ruleKeyID, ruleInfo);
                     if (iUpdate != 0)
@@ -403,10 +403,10 @@ namespace xdmgr
                 {
                     Sldbtabs.Bvdetectioninfo bvInfo = new Sldbtabs.Bvdetectioninfo();
                     bvInfo.sampleinfoid = sampleDBKeyID;
-                    // The path is joined with a single backslash and then every backslash is
+                    // The path is joined with the system's separator and then every backslash is
                     // doubled. For example, "C:\img" plus "a.png" is stored as "C:\\img\\a.png".
                     // Readers of bvimgpath get the doubled form back unchanged.
-                    bvInfo.bvimgpath = strFilePath + "\\" + result.dryChemicalResult.imagePath;
+                    bvInfo.bvimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath);
                     bvInfo.bvimgpath = bvInfo.bvimgpath.Replace("\\", "\\\\");
                     //状态:0，查看区显示；1，添加后待确认
                     bvInfo.state = 0;
@@ -1938,7 +1938,7 @@ namespace xdmgr
                 info.strSNA_reflect = bvInfo.sna_reflect;
 
                 info.lstNAGs = bvInfo.nags.Split('|').ToList();
-                info.iSNA_grade = bvInfo.nag_grade;
+                info.iNAG_grade = bvInfo.nag_grade;
                 info.strNAG_reflect = bvInfo.nag_reflect;
 
                 info.lstPIPs = bvInfo.pips.Split('|').ToList();

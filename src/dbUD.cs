@@ -81,9 +81,9 @@ namespace xdmgr
             var var1600Plus = new Drychemistryinfo();
             var dboperDry = new DrychemistryinfoOP();
 
-            // Image path is strFilePath plus the result's relative path, then every backslash is
-            // doubled, e.g. C:\a + x.png becomes C:\\a\\x.png in the stored text.
-            var1600Plus.dryimgpath = strFilePath + "\\" + result.dryChemicalResult.imagePath;
+            // Image path is strFilePath joined with the result's relative path, then every
+            // backslash is doubled, e.g. C:\a + x.png becomes C:\\a\\x.png in the stored text.
+            var1600Plus.dryimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath);
             var1600Plus.dryimgpath = var1600Plus.dryimgpath.Replace("\\", "\\\\");
 
             if (result.dryChemicalResult.dryChemicalData != null)

@@ -53,6 +53,11 @@ namespace xdmgr
             {
                 foreach (var item in results.itemResults)
                 {
+                    // The names of the positive items are stored comma-separated, e.g. "LE,SNA".
+                    if (item.isPositive == 1)
+                    {
+                        BvdetectioninfoData.positiveitem += (BvdetectioninfoData.positiveitem == "" ? "" : ",") + item.name;
+                    }
                     // Item names are matched without regard to case. Unknown names are ignored,
                     // and when a name repeats, the later value wins.
                     if (item.name.ToLower() == "ph")

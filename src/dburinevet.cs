@@ -57,6 +57,11 @@ namespace xdmgr
             {
                 foreach (ItemResult itm in results.itemResults)
                 {
+                    // The names of the positive items are stored comma-separated, e.g. "GLU,PRO".
+                    if (itm.isPositive == 1)
+                    {
+                        dbUrine.positiveitem += (dbUrine.positiveitem == "" ? "" : ",") + itm.name;
+                    }
                     // Names are compared lower-cased, so "GLU" and "glu" map to the same column.
                     // Names not listed here are dropped silently. If a name appears twice, the
                     // later value wins.
@@ -272,7 +277,7 @@ namespace xdmgr
 
         /// <summary>
         /// When the key is missing, the returned data is left as built by UrineData(0), with iId
-        /// unset here. positiveitem is read back although DataSave never fills it.
+        /// unset here.
         /// </summary>
         public static UrineData GetUrineData(int dbkey)
         {

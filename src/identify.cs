@@ -134,12 +134,11 @@ namespace xdmgr
         /// <param name="dwIp">IP</param>
         public static string WhoWithIP(UInt32 dwIp)
         {
-            // Returns null for an unknown IP. The name part is the literal text "name", not the
-            // device name.
+            // Returns null for an unknown IP.
             if (mDevConnectInfos.ContainsKey(dwIp) == false) return null;
             var info = mDevConnectInfos[dwIp];
             string ip = info.ip.ToString();
-            string name = "name ";
+            string name = info.name;
             string id = info.id;
             return ip + "(" + name + " " + id + ")";
         }

@@ -56,7 +56,7 @@ namespace xdmgr
         private GuiMarchNotice2 mNotice2 = null;
         
 
-        private List<int> mIps = null;
+        private List<int> mIps = new List<int>();
 
  
 
@@ -252,8 +252,10 @@ namespace xdmgr
         public List<int> GetAllLinking()
         {
             List<int> ips = new List<int>();
-      
-      
+            lock (mLockobj)
+            {
+                ips.AddRange(mIps);
+            }
 
             return ips;
         }
@@ -288,7 +290,10 @@ namespace xdmgr
                 return;
             }
 
-          
+            lock (mLockobj)
+            {
+                mIps.Remove((int)ip);
+            }
 
             // Identification is removed only when a disconnect callback is set, because the null
             // case returns above.
@@ -303,8 +308,11 @@ namespace xdmgr
                 xlog.log4.LogInfo(ip + "connect.but mConnect2 callBack is null.");
                 return;
             }
-            
-        
+
+            lock (mLockobj)
+            {
+                mIps.Add((int)ip);
+            }
 
             //发起设备身份验证
             mConnect2(ip);

@@ -40,8 +40,6 @@ namespace xdmgr
             //初始化数据库
             dbSL.InitDB();
 
-            // stripItemInfos is filled with Dictionary.Add. Calling UpdateStripInfos a second time
-            // in the same process throws, because both strip-type keys are already present.
             UpdateStripInfos();
 
             if (mbObj!=null)
@@ -60,11 +58,11 @@ namespace xdmgr
             // BV strip uses "1".
             List<DataComm.ItemInfo> lst = dbComm.GetItemInfos(xconfig.sl.StripType.Tangiable.ToString(), "2");
             Dictionary<int, Publicdbtabs.ItemInfo> dic = Data2(lst);
-            xconfig.sl.stripItemInfos.Add(xconfig.sl.StripType.Tangiable, dic);
+            xconfig.sl.stripItemInfos[xconfig.sl.StripType.Tangiable] = dic;
             
             List<DataComm.ItemInfo> lstBV = dbComm.GetItemInfos(xconfig.sl.StripType.BV.ToString(), "1");
             Dictionary<int, Publicdbtabs.ItemInfo> dicBV = Data2(lstBV);
-            xconfig.sl.stripItemInfos.Add(xconfig.sl.StripType.BV, dicBV);
+            xconfig.sl.stripItemInfos[xconfig.sl.StripType.BV] = dicBV;
 
         }
         //Datacomm To Publicdbtabs
@@ -386,7 +384,7 @@ namespace xdmgr
                 string strJson = JsonManager.Package(dginfo);
                 // The file name includes the version, so sending the same version again overwrites
                 // the earlier file in the working directory.
-                string strPath = Directory.GetCurrentDirectory() +  "\\dryGrade_" + dginfo.overview.version + ".json";
+                string strPath = Path.Combine(Directory.GetCurrentDirectory(), "dryGrade_" + dginfo.overview.version + ".json");
                 File.WriteAllText(strPath, strJson);
                 if (!mbObj.TransFile(iDevuuid, strPath))
                 {
@@ -841,7 +839,7 @@ namespace xdmgr
                 }
 
                 string strJson = JsonManager.Package(tginfo);
-                string strPath = Directory.GetCurrentDirectory() + "\\tangibleGrade_" + tginfo.overview.version + ".json";
+                string strPath = Path.Combine(Directory.GetCurrentDirectory(), "tangibleGrade_" + tginfo.overview.version + ".json");
                 File.WriteAllText(strPath, strJson);
                 if (!mbObj.TransFile(iDevuuid, strPath))
                 {
@@ -1860,7 +1858,7 @@ namespace xdmgr
             string strJson = JsonManager.Package(info);
             // This runs even if all four groups are unset, and an empty QC file is then sent for
             // the lot.
-            string strPath = Directory.GetCurrentDirectory() +  "\\qcTargetValue_" + info.overview.version + ".json";
+            string strPath = Path.Combine(Directory.GetCurrentDirectory(), "qcTargetValue_" + info.overview.version + ".json");
             File.WriteAllText(strPath, strJson);
             if (!mbObj.TransFile(iDevuuid, strPath))
             {

@@ -37,8 +37,8 @@ namespace xdmgr
         /// <param name="dwLen"></param>
         public void SL50DataReceived([MarshalAs(UnmanagedType.LPArray, SizeConst = 1024)] byte[] receiveData, int dwLen)
         {
-            // The scan runs over the whole array.
-            for (int i = 0; i < receiveData.Length; i++)
+            // The scan runs over the first dwLen bytes, the ones this read received.
+            for (int i = 0; i < dwLen; i++)
             {
                 // Bytes before an STX are dropped. The flag survives across calls, so a frame
                 // split over several reads keeps accumulating.

@@ -18,10 +18,13 @@ namespace xipucomm
 
     public static class xfiles
     {
-        /// <summary>The whole text of the file; a byte order mark is dropped.</summary>
+        /// <summary>
+        /// The whole text of the file; a backslash in the path is a separator, and a byte order
+        /// mark is dropped.
+        /// </summary>
         public static string ReadAllJsonText(string path)
         {
-            return File.ReadAllText(path).TrimStart('\uFEFF');
+            return File.ReadAllText(path.Replace('\\', Path.DirectorySeparatorChar)).TrimStart('\uFEFF');
         }
     }
 
