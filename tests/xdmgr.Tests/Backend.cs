@@ -1,11 +1,17 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+
 namespace xdmgr.Tests
 {
     /// <summary>
-    /// Starts the back end once per test run, in the example's Init order, on fresh databases.
+    /// Starts the back end once per test run, in the example's Init order, on fresh databases,
+    /// with the GUI callbacks registered as the example does; each callback adds a line to Events.
     /// </summary>
     static class Backend
     {
         static bool mStarted = false;
+        public static readonly BlockingCollection<string> Events = new BlockingCollection<string>();
 
         public static void Start()
         {
@@ -19,6 +25,25 @@ namespace xdmgr.Tests
             Init.InitUD();
             Init.InitSL50();
             Init.InitUrineVet();
+            Init.mBase.SetConnectPort2(ip => Events.Add("connect " + ip));
+            Init.mBase.SetDisconnectPort2(ip => Events.Add("disconnect " + ip));
+            Init.mBase.SetGuiPort_sl(id => Events.Add("sl " + id));
+            Init.mBase.SetGuiPort_qc(id => Events.Add("qc " + id));
+            Init.mBase.SetGuiPort_ud(id => Events.Add("ud " + id));
+            Init.mBase.SetGuiPort_plus(id => Events.Add("plus " + id));
+            Identify.SetConnectInfo((devName, infos) => Events.Add(devName + " [" + string.Join(";", infos) + "]"));
+        }
+
+        /// <summary>The first event that starts with prefix, within ten seconds; else null.</summary>
+        public static string WaitFor(string prefix)
+        {
+            var watch = Stopwatch.StartNew();
+            string e;
+            while (Events.TryTake(out e, TimeSpan.FromSeconds(10) - watch.Elapsed))
+            {
+                if (e.StartsWith(prefix)) return e;
+            }
+            return null;
         }
     }
 }
