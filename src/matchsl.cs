@@ -1742,11 +1742,77 @@ namespace xdmgr
 
         }
 
+        /// <summary>
+        /// 获取UD检测数据
+        /// </summary>
         public static bool ResultDataUd(int iBVKey, int iTanKey, int iSampleDBKey, ref List<Result> lstResult, ref List<Graph> lstGraph)
         {
+            bool bRetVal = false;
             DataUD.DryChemistryInfo sinfo = dbUD.GetDryChemistry(iBVKey);
             DataUD.TangibleInfo tinfo = dbUD.GetTangible(iTanKey);
-            return true;
+            // Item id, name, value and second value of each stored item, dry chemistry first.
+            var items = new List<(string id, string name, string value, string value2)>();
+            if (sinfo.iDryChemistryId != -1)
+            {
+                bRetVal = true;
+                var dryItems = new[]
+                {
+                    ("WBC", sinfo.strWbc), ("KET", sinfo.strKet), ("NIT", sinfo.strNit), ("URO", sinfo.strUro),
+                    ("BIL", sinfo.strBil), ("PRO", sinfo.strPro), ("GLU", sinfo.strGlu), ("SG", sinfo.strSg),
+                    ("BLD", sinfo.strBld), ("PH", sinfo.strPh), ("VC", sinfo.strVc), ("CR", sinfo.strCr),
+                    ("CA", sinfo.strCa), ("MA", sinfo.strMa), ("ACR", sinfo.strAcr), ("PCR", sinfo.strPcr)
+                };
+                foreach (var (name, stored) in dryItems)
+                {
+                    // A stored item is "grade|sys|si|conv|eng|reflect" (dbUD.DataSave); an item the
+                    // strip did not report is empty and left out. The sys result is the value, the
+                    // conventional-unit result the second value.
+                    string[] fields = (stored ?? "").Split('|');
+                    if (fields.Length > 5)
+                        items.Add(("DC_" + name, name, fields[1], fields[3]));
+                }
+            }
+            if (tinfo.iTanibleId != -1)
+            {
+                bRetVal = true;
+                var tanItems = new[]
+                {
+                    ("BACT", tinfo.strBact), ("CAST", tinfo.strCast), ("COND", tinfo.strCond), ("DEBRIS", tinfo.strDebris),
+                    ("EC", tinfo.strEc), ("HY_CAST", tinfo.strHyCast), ("LYSED_RBC", tinfo.strLysedRbc), ("MUCUS", tinfo.strMucus),
+                    ("NL_RBC", tinfo.strNlRbc), ("NON_SEC", tinfo.strNonSec), ("OP", tinfo.strOp), ("OSMO", tinfo.strOsmo),
+                    ("PATH_CAST", tinfo.strPathCast), ("RBC", tinfo.strRbc), ("RTEC", tinfo.strRtec), ("SPERM", tinfo.strSperm),
+                    ("SQUA_EC", tinfo.strSquaEc), ("TEMP", tinfo.strTemp), ("TRAN_EC", tinfo.strTranEc), ("WBC", tinfo.strWbc),
+                    ("WBC_CLUMPS", tinfo.strWbcClumps), ("XTAL", tinfo.strXtal), ("YLC", tinfo.strYlc)
+                };
+                foreach (var (name, stored) in tanItems)
+                {
+                    // Sediment items keep only the device's sys result; empty means not reported.
+                    if (!string.IsNullOrEmpty(stored))
+                        items.Add(("TG_" + name, name, stored, ""));
+                }
+            }
+            // InId numbers run on from the dry-chemistry lines into the sediment lines, as in
+            // ResultDataSl.
+            int index = 0;
+            foreach (var item in items)
+            {
+                lstResult.Add(new Result()
+                {
+                    ResultType = "",
+                    ItemId = item.id,
+                    InId = (++index).ToString(),
+                    ItemName = item.name,
+                    Value = item.value,
+                    Value2 = item.value2,
+                    Od = "",
+                    Cutoff = "",
+                    SCo = "",
+                    Units = "",
+                    ReferenceRange = "",
+                    Flag = ""
+                });
+            }
+            return bRetVal;
         }
         /// <summary>
         /// Sends the QC target values for one registered lot to the device as a JSON file. Any of

@@ -11,7 +11,6 @@ using MySqlConnector;
 
 namespace UDB
 {
-    public static class UDBProbe { public static readonly List<string> Errors = new List<string>(); }
     /// <summary>
     /// MySQL: connect is a server connect string; dbName is the database, created when missing.
     /// </summary>
@@ -100,7 +99,6 @@ namespace UDB
         protected string Table { get { return mTable; } }
         static readonly FieldInfo[] mFields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance);
         string mLastErr = "";
-        public static readonly List<string> Probe = UDBProbe.Errors;
 
         protected UDBTable(string dbName)
         {
@@ -250,7 +248,6 @@ namespace UDB
             catch (Exception ex)
             {
                 mLastErr = ex.Message;
-                lock (Probe) Probe.Add(typeof(T).FullName + ": " + ex.Message);
                 return failed;
             }
         }

@@ -75,9 +75,10 @@ namespace Publicdbtabs
     {
         public PatientInfoOP() : base("ipu_public") { }
 
+        /// <summary>An empty barcode names no patient.</summary>
         public PatientInfo ByBarCode(string b)
         {
-            return SelectOne("barcode = @p0 ORDER BY id DESC", b);
+            return SelectOne("barcode = @p0 AND barcode <> '' ORDER BY id DESC", b);
         }
     }
 }

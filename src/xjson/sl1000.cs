@@ -2,18 +2,24 @@ namespace xjson.sl1000
 {
     using System.Collections.Generic;
 
-    public enum DetectionType   // numbers: hypothesis (see 1.4); protocol must confirm
+    /// <summary>
+    /// The detection type of a result. Each routine type has two names, one per caller: normal
+    /// results get dry-chemistry and microscopy rows, precision (QC sample) results dry-chemistry
+    /// rows, repeat (plasma) results microscopy rows and rebuilt images; these three are shown on
+    /// the sediment view. QcBV and QcTangble go to the QC tables and the QC view.
+    /// </summary>
+    public enum DetectionType
     {
-        normal = 0,       NormalSample = normal,   // BV + tangible rows, sediment view
-        precision = 1,    QcSample = precision,    // BV rows only,       sediment view
-        repeatNormal = 2, PlasmaSample = repeatNormal, // tangible rows only, sediment view, repeat-image handling
-        QcBV = 3,                                  // QC BV table,        QC view
-        QcTangble = 4,                             // QC tangible table,  QC view
-        SLC_Sample = 5,                            // free: fallback when result.json holds no result
-        EM_NONE = -1,                              // free: UD/U1600 placeholder
+        normal = 0, NormalSample = normal,
+        precision = 1, QcSample = precision,
+        repeatNormal = 2, PlasmaSample = repeatNormal,
+        QcBV = 3,
+        QcTangble = 4,
+        SLC_Sample = 5,
+        EM_NONE = -1,
     }
 
-    // ---- read: result.json = JSON array of Result ----
+    /// <summary>result.json is a JSON array of Result (SL1000, UD2000 and U1600 plus).</summary>
     public class Result
     {
         public SampleResultInfo sampleResult { get; set; }
@@ -63,7 +69,7 @@ namespace xjson.sl1000
         public string result_sys { get; set; }
     }
 
-    // ---- written (TransStream) and read back as Result.detectionRule ----
+    /// <summary>The test rule sent by TransStream, read back as Result.detectionRule.</summary>
     public struct DetectionRuleInfo
     {
         public DetectionRuleInfo(int i) : this() { barCode = ""; sampleID = ""; sampleUuid = ""; lot = ""; }
@@ -87,7 +93,7 @@ namespace xjson.sl1000
         public int qcLevelType { get; set; }
     }
 
-    // ---- written (TransFile *.json) ----
+    /// <summary>The grade tables and QC target values, sent as JSON files.</summary>
     public class Overview
     {
         public string expiryDate { get; set; }
@@ -179,6 +185,7 @@ namespace xjson.sl1000
 }
 namespace xjson.ud
 {
-    public class MatchStreamInfo { }   // no member is read
+    /// <summary>The match stream of the U1600 plus; none of its members is read.</summary>
+    public class MatchStreamInfo { }
 }
 

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace xdmgr.Tests
@@ -170,10 +171,10 @@ namespace xdmgr.Tests
                 Assert.True(matchsl.TransDryGrade("SL1000-uuid"));
                 var dry = dev.Receive();
                 Assert.EndsWith("dryGrade_D1.json", dry.Item1);
-                Assert.Contains("\"pH\":[{\"grade\":3,\"sysbolUnit\":\"+\"", Encoding.UTF8.GetString(dry.Item2));
+                Assert.Contains(JObject.Parse(Encoding.UTF8.GetString(dry.Item2))["pH"], g => (int)g["grade"] == 3 && (string)g["sysbolUnit"] == "+");
 
                 Assert.True(matchsl.TransTangibleGrade("SL1000-uuid"));
-                Assert.Contains("\"Leukocyte\":[{\"grade\":2", Encoding.UTF8.GetString(dev.Receive().Item2));
+                Assert.Contains(JObject.Parse(Encoding.UTF8.GetString(dev.Receive().Item2))["Leukocyte"], g => (int)g["grade"] == 2 && (string)g["hp"] == "5-10");
 
                 Assert.True(matchsl.TransQcTargetValue("SL1000-uuid", register));
                 var qc = dev.Receive();

@@ -55,10 +55,10 @@ namespace xdmgr.Tests
         {
             string frame = "\x02\r\nNO.0013 2026-12-13\r\n11:00:00\r\n\x03\r\n";
 
-            int id = Play(frame, 5);
+            var sample = dbSL50.GetSample(Play(frame, 5));
 
-            Assert.Equal(0, dbSL50.GetSample(id).iBvDetectionInfoId);
-            Assert.Equal("0013", dbSL50.GetSample(id).strSampleId);
+            Assert.Equal("0013", sample.strSampleId);
+            Assert.Equal(0, sample.iBvDetectionInfoId);
         }
     }
 }

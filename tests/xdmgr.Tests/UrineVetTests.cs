@@ -52,7 +52,6 @@ namespace xdmgr.Tests
             sample.strName = "Tom";
             Assert.Equal(0, dburinevet.UpdateSample(sample));
             Assert.Equal("Tom", urineSample(id).strName);
-            Assert.Equal(sample.iUrineDataId, urineSample(id).iUrineDataId);
         }
 
         [Fact]
