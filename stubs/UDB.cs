@@ -95,8 +95,7 @@ namespace UDB
     public class UDBTable<T> where T : class, new()
     {
         readonly string mDbName;
-        readonly string mTable = typeof(T).Name.ToLower();
-        protected string Table { get { return mTable; } }
+        protected readonly string Table = typeof(T).Name.ToLower();
         static readonly FieldInfo[] mFields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance);
         string mLastErr = "";
 
@@ -128,7 +127,7 @@ namespace UDB
             }
             var marks = new List<string>();
             for (int i = 0; i < names.Count; i++) marks.Add("@p" + i);
-            string sql = "INSERT INTO " + mTable + " (" + string.Join(",", names) + ") VALUES (" + string.Join(",", marks) + ")";
+            string sql = "INSERT INTO " + Table + " (" + string.Join(",", names) + ") VALUES (" + string.Join(",", marks) + ")";
             return Run((conn, isSqlite) =>
             {
                 Command(conn, sql, args.ToArray()).ExecuteNonQuery();
@@ -147,13 +146,13 @@ namespace UDB
                 args.Add(f.GetValue(row));
                 sets.Add(f.Name + " = @p" + (args.Count - 1));
             }
-            return Execute("UPDATE " + mTable + " SET " + string.Join(",", sets) + " WHERE id = @p0", args.ToArray()) > 0 ? 0 : -1;
+            return Execute("UPDATE " + Table + " SET " + string.Join(",", sets) + " WHERE id = @p0", args.ToArray()) > 0 ? 0 : -1;
         }
 
         /// <summary>0 on success.</summary>
         public int Delete(int key)
         {
-            return Execute("DELETE FROM " + mTable + " WHERE id = @p0", key) > 0 ? 0 : -1;
+            return Execute("DELETE FROM " + Table + " WHERE id = @p0", key) > 0 ? 0 : -1;
         }
 
         public List<T> GetAll()
@@ -167,7 +166,7 @@ namespace UDB
             return Run((conn, isSqlite) =>
             {
                 var rows = new List<T>();
-                using (DbDataReader reader = Command(conn, "SELECT * FROM " + mTable + " WHERE " + where, args).ExecuteReader())
+                using (DbDataReader reader = Command(conn, "SELECT * FROM " + Table + " WHERE " + where, args).ExecuteReader())
                 {
                     while (reader.Read())
                     {
