@@ -166,5 +166,28 @@ namespace xdmgr.Tests
             Assert.Null(Lis(() => matchsl.TransLisData(999999), out sent));
             Assert.False(sent);
         }
+
+        [Fact]
+        public void ReInitLis_SendsToTheAddressNowInTheSettings()
+        {
+            Result result = Sample(DetectionType.NormalSample, "LIS-RE", "");
+            result.dryChemicalResult = new DryChemicalResultInfo();
+            int key = (int)dbSL.DataSave(result, "");
+            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "xdmgr.config.json");
+            string shipped = File.ReadAllText(config);
+            try
+            {
+                File.WriteAllText(config, shipped.Replace("\"TransNet_lisPort\": \"18091\"", "\"TransNet_lisPort\": \"18092\""));
+                Init.mBase.ReInitLis();
+                bool sent;
+                Assert.Contains("LIS-RE", Lis(() => matchsl.TransLisData(key), out sent));
+                Assert.True(sent);
+            }
+            finally
+            {
+                File.WriteAllText(config, shipped);
+                Init.mBase.ReInitLis();
+            }
+        }
     }
 }
