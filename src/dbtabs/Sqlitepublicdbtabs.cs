@@ -3,21 +3,9 @@ using System.Collections.Generic;
 
 namespace Sqlitepublicdbtabs
 {
-    public class Iteminfo
+    /// <summary>The SQLite copy of the item table, with the columns of Publicdbtabs.ItemInfo.</summary>
+    public class Iteminfo : Publicdbtabs.ItemInfo
     {
-        public int id;
-        public string chinesename = "";
-        public int defaultnum;
-        public string englishname = "";
-        public int isshow;
-        public string itemname = "";
-        public int itemtype;
-        public int level;
-        public int parentitemtype;
-        public string simplename_cn = "";
-        public string simplename_en = "";
-        public int sortnum;
-        public string striptype = "";
     }
 
     public class IteminfoOP : UDB.UDBTable<Iteminfo>
