@@ -167,7 +167,7 @@ namespace xclrlibs
             identify.ip = from.Address.ToString();
             identify.id = parts[3];
             identify.name = parts[1];
-            mRecv(BitConverter.ToUInt32(from.Address.GetAddressBytes(), 0), identify);
+            mRecv(trsfile2.IdOf(from.Address), identify);
         }
     }
 }

@@ -145,9 +145,9 @@ namespace xclrlibs
             }
         }
 
-        static uint IdOf(TcpClient client)
+        /// <summary>The connection id of an address: its IPv4 bytes read little-endian.</summary>
+        internal static uint IdOf(IPAddress address)
         {
-            IPAddress address = ((IPEndPoint)client.Client.RemoteEndPoint).Address;
             if (address.IsIPv4MappedToIPv6) address = address.MapToIPv4();
             return BitConverter.ToUInt32(address.GetAddressBytes(), 0);
         }
@@ -175,14 +175,14 @@ namespace xclrlibs
             uint id;
             try
             {
-                id = IdOf(client);
+                id = IdOf(((IPEndPoint)client.Client.RemoteEndPoint).Address);
             }
             catch (Exception)
             {
                 client.Close();
                 return;
             }
-            string ip = new IPAddress((long)id).ToString();
+            string ip = xipucomm.xip.IntIp2StrIP(id);
             TcpClient old;
             lock (mConns)
             {
@@ -265,10 +265,10 @@ namespace xclrlibs
             }
             catch (Exception e)
             {
-                Console.WriteLine("trsfile2: send to " + new IPAddress((long)tcpId) + " failed: " + e.Message);
+                Console.WriteLine("trsfile2: send to " + xipucomm.xip.IntIp2StrIP(tcpId) + " failed: " + e.Message);
                 return 0;
             }
-            if (mDebug) Console.WriteLine("trsfile2: " + new IPAddress((long)tcpId) + " <- " + header);
+            if (mDebug) Console.WriteLine("trsfile2: " + xipucomm.xip.IntIp2StrIP(tcpId) + " <- " + header);
             return (uint)(head.Length + body.Length);
         }
 
