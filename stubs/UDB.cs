@@ -168,12 +168,16 @@ namespace UDB
                 var rows = new List<T>();
                 using (DbDataReader reader = Command(conn, "SELECT * FROM " + Table + " WHERE " + where, args).ExecuteReader())
                 {
+                    // The field of each column, found once per query; null for a column no field has.
+                    var columns = new FieldInfo[reader.FieldCount];
+                    for (int i = 0; i < columns.Length; i++)
+                        columns[i] = typeof(T).GetField(reader.GetName(i), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
                     while (reader.Read())
                     {
                         T row = new T();
-                        for (int i = 0; i < reader.FieldCount; i++)
+                        for (int i = 0; i < columns.Length; i++)
                         {
-                            FieldInfo f = typeof(T).GetField(reader.GetName(i), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                            FieldInfo f = columns[i];
                             if (f == null) continue;
                             object v = reader.GetValue(i);
                             if (v is DBNull) v = f.FieldType == typeof(string) ? "" : Activator.CreateInstance(f.FieldType);
