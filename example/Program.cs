@@ -8,17 +8,23 @@ namespace example
     /// The start: opens the databases, starts the device link and the modules, prints one line
     /// for each GUI callback, and runs until it is stopped (Ctrl+C).
     /// </summary>
-    class Program
+    public class Program
     {
-        static void Main(string[] args)
+        /// <summary>The Init steps in the order the jobs need; dbType is the common database type.</summary>
+        public static void Start(string dbType)
         {
-            Init.InitCommon(args.Length > 0 ? args[0] : "");
+            Init.InitCommon(dbType);
             Init.InitIdentify();
             Init.InitBase();
             Init.InitSL();
             Init.InitUD();
             Init.InitSL50();
             Init.InitUrineVet();
+        }
+
+        static void Main(string[] args)
+        {
+            Start(args.Length > 0 ? args[0] : "");
 
             Init.mBase.SetConnectPort2(ip => Console.WriteLine("connect " + ip));
             Init.mBase.SetDisconnectPort2(ip => Console.WriteLine("disconnect " + ip));

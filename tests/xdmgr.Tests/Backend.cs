@@ -5,7 +5,7 @@ using System.Diagnostics;
 namespace xdmgr.Tests
 {
     /// <summary>
-    /// Starts the back end once per test run, in the example's Init order, on fresh databases,
+    /// Starts the back end once per test run through the example's start, on fresh databases,
     /// with the GUI callbacks registered as the example does; each callback adds a line to Events.
     /// </summary>
     static class Backend
@@ -18,13 +18,7 @@ namespace xdmgr.Tests
             if (mStarted) return;
             mStarted = true;
             TestDb.Open();
-            Init.InitCommon();
-            Init.InitIdentify();
-            Init.InitBase();
-            Init.InitSL();
-            Init.InitUD();
-            Init.InitSL50();
-            Init.InitUrineVet();
+            example.Program.Start("");
             Init.mBase.SetConnectPort2(ip => Events.Add("connect " + ip));
             Init.mBase.SetDisconnectPort2(ip => Events.Add("disconnect " + ip));
             Init.mBase.SetGuiPort_sl(id => Events.Add("sl " + id));
