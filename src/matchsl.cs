@@ -1228,34 +1228,7 @@ namespace xdmgr
 
             // This runs even when no BV record was found, in which case only the path check
             // decides.
-            if (sinfo.strBvimgpath != "" && sinfo.strBvimgpath != null)
-            {
-                if (File.Exists(sinfo.strBvimgpath))
-                {
-                    FileStream fs = new FileStream(sinfo.strBvimgpath, FileMode.Open, FileAccess.Read);
-                    byte[] byteArray = new byte[fs.Length];
-                    // The whole image file is read into memory and sent unchanged as a JPEG.
-                    fs.Read(byteArray, 0, System.Convert.ToInt32(fs.Length));
-                    fs.Close();
-                    lstGraph.Add(new Graph()
-                    {
-                        GraphId = "",
-                        GraphData = byteArray,
-                        FileName = fs.Name,
-                        InId = "",
-                        GraphType = "BV",
-                        GraphFormat = "jpg"
-                    });
-                }
-            }
-            else
-            {
-                // This message is logged only when the path is empty or null. A path to a missing
-                // file is skipped without a log entry.
-                string strMsg = "样本的干化学信息（数据库记录的路径：" + sinfo.strBvimgpath + ")不存在。";
-                log4.LogError(strMsg);
-
-            }
+            AddGraph(sinfo.strBvimgpath, "BV", lstGraph);
 
             if (tinfo.iDBKey != -1)
             {
@@ -1426,47 +1399,88 @@ namespace xdmgr
                     log4.LogError("刷新形态学结果异常：" + ex.Message);
                 }
                 //image
-                if (Directory.Exists(tinfo.strTangibleimgpath))
-                {
-                    DirectoryInfo FolderInfo = new DirectoryInfo(tinfo.strTangibleimgpath);
-                    FileInfo[] Files = FolderInfo.GetFiles();
-                    // Only .jpg files count. Names whose first three characters contain "bv" are
-                    // excluded, and so are the _thumb and _zoom variants.
-                    foreach (FileInfo curFile in Files)
-                    {
-                        string strPreName2 = curFile.Name.Substring(0, 3);
-                        if (curFile.Extension == ".jpg" && !strPreName2.Contains("bv")
-                            && !curFile.FullName.Contains("_thumb") && !curFile.FullName.Contains("_zoom"))
-                        {
-                            Bitmap source = new Bitmap(curFile.FullName);
-                             // Images are scaled to a tenth of each side before sending. For
-                             // example, 2000x1500 becomes 200x150.
-                             Bitmap thumb=new Bitmap( source, source.Width / 10, source.Height / 10);
-                            MemoryStream ms = new MemoryStream();
-                            thumb.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-                            //读图片文件转成字节数组
-                            byte[] imagedata = ms.GetBuffer();
-                            lstGraph.Add(new Graph()
-                            {
-                                GraphId = "",
-                                GraphData = imagedata,
-                                FileName = curFile.Name,
-                                InId = "",
-                                GraphType = "TG",
-                                GraphFormat = "jpg"
-                            });
-                        }
-                    }
-                }
-                else
-                {
-                    string strMsg = "样本的有形信息（数据库记录的路径：" + tinfo.strTangibleimgpath + ")不存在。";
-                    log4.LogError(strMsg);
-                }
+                AddReducedGraphs(tinfo.strTangibleimgpath, "TG", lstGraph);
             }
 
             return bRetVal;
 
+        }
+        /// <summary>
+        /// Adds the image file, read whole, to the LIS images as one JPEG Graph of the given type.
+        /// </summary>
+        static void AddGraph(string strImgPath, string strGraphType, List<Graph> lstGraph)
+        {
+            if (strImgPath != "" && strImgPath != null)
+            {
+                if (File.Exists(strImgPath))
+                {
+                    FileStream fs = new FileStream(strImgPath, FileMode.Open, FileAccess.Read);
+                    byte[] byteArray = new byte[fs.Length];
+                    // The whole image file is read into memory and sent unchanged as a JPEG.
+                    fs.Read(byteArray, 0, System.Convert.ToInt32(fs.Length));
+                    fs.Close();
+                    lstGraph.Add(new Graph()
+                    {
+                        GraphId = "",
+                        GraphData = byteArray,
+                        FileName = fs.Name,
+                        InId = "",
+                        GraphType = strGraphType,
+                        GraphFormat = "jpg"
+                    });
+                }
+            }
+            else
+            {
+                // This message is logged only when the path is empty or null. A path to a missing
+                // file is skipped without a log entry.
+                string strMsg = "样本的干化学信息（数据库记录的路径：" + strImgPath + ")不存在。";
+                log4.LogError(strMsg);
+
+            }
+        }
+        /// <summary>
+        /// Adds the .jpg images of the folder to the LIS images, reduced, as Graphs of the given type.
+        /// </summary>
+        static void AddReducedGraphs(string strImgDir, string strGraphType, List<Graph> lstGraph)
+        {
+            if (Directory.Exists(strImgDir))
+            {
+                DirectoryInfo FolderInfo = new DirectoryInfo(strImgDir);
+                FileInfo[] Files = FolderInfo.GetFiles();
+                // Only .jpg files count. Names whose first three characters contain "bv" are
+                // excluded, and so are the _thumb and _zoom variants.
+                foreach (FileInfo curFile in Files)
+                {
+                    string strPreName2 = curFile.Name.Substring(0, 3);
+                    if (curFile.Extension == ".jpg" && !strPreName2.Contains("bv")
+                        && !curFile.FullName.Contains("_thumb") && !curFile.FullName.Contains("_zoom"))
+                    {
+                        Bitmap source = new Bitmap(curFile.FullName);
+                         // Images are scaled to a tenth of each side before sending. For
+                         // example, 2000x1500 becomes 200x150.
+                         Bitmap thumb=new Bitmap( source, source.Width / 10, source.Height / 10);
+                        MemoryStream ms = new MemoryStream();
+                        thumb.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        //读图片文件转成字节数组
+                        byte[] imagedata = ms.GetBuffer();
+                        lstGraph.Add(new Graph()
+                        {
+                            GraphId = "",
+                            GraphData = imagedata,
+                            FileName = curFile.Name,
+                            InId = "",
+                            GraphType = strGraphType,
+                            GraphFormat = "jpg"
+                        });
+                    }
+                }
+            }
+            else
+            {
+                string strMsg = "样本的有形信息（数据库记录的路径：" + strImgDir + ")不存在。";
+                log4.LogError(strMsg);
+            }
         }
         //qc
         public static bool TransLisQcData(int iSampleDBKeyID)
@@ -1771,6 +1785,7 @@ namespace xdmgr
                     if (fields.Length > 5)
                         items.Add(("DC_" + name, name, fields[1], fields[3]));
                 }
+                AddGraph(sinfo.strDryImgPath, "DC", lstGraph);
             }
             if (tinfo.iTanibleId != -1)
             {
@@ -1790,6 +1805,7 @@ namespace xdmgr
                     if (!string.IsNullOrEmpty(stored))
                         items.Add(("TG_" + name, name, stored, ""));
                 }
+                AddReducedGraphs(tinfo.strTangibleImgPath, "TG", lstGraph);
             }
             // InId numbers run on from the dry-chemistry lines into the sediment lines, as in
             // ResultDataSl.

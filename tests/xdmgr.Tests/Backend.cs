@@ -28,14 +28,14 @@ namespace xdmgr.Tests
             Identify.SetConnectInfo((devName, infos) => Events.Add(devName + " [" + string.Join(";", infos) + "]"));
         }
 
-        /// <summary>The first event that starts with prefix, within ten seconds; else null.</summary>
-        public static string WaitFor(string prefix)
+        /// <summary>The first event that starts with prefix and holds part, within ten seconds; else null.</summary>
+        public static string WaitFor(string prefix, string part = "")
         {
             var watch = Stopwatch.StartNew();
             string e;
             while (Events.TryTake(out e, TimeSpan.FromSeconds(10) - watch.Elapsed))
             {
-                if (e.StartsWith(prefix)) return e;
+                if (e.StartsWith(prefix) && e.Contains(part)) return e;
             }
             return null;
         }

@@ -70,7 +70,7 @@ namespace xdmgr.Tests
             Assert.Equal(new[] { "*", "+37", "en37", "cn37", "u37" }, bv.lstPHs.Take(5));
             Assert.Equal(new[] { "-36", "+37" }, bv.lstPHs[5].Split(',').Intersect(new[] { "-36", "+37" }));
             Assert.Equal(38, bv.iNAG_grade);
-            Assert.Equal(0, bv.iSNA_grade);
+            Assert.Equal(-1, bv.iSNA_grade);
             DataSL.TangibleDetectInfo tan = dbSL.GetTangible(Key(s.strTangibledbkeyids));
             Assert.Equal(37, tan.iLeukocyte_grade);
             Assert.Equal(12, tan.iLeukocyte_total);

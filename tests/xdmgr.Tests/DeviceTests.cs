@@ -25,15 +25,16 @@ namespace xdmgr.Tests
         static Device Connect(string ip, string name, string group)
         {
             var dev = new Device(ip, name, name + "-uuid");
-            Assert.Equal("connect " + dev.Id, Backend.WaitFor("connect"));
-            Assert.Contains(ip + "(" + name + " " + name + "-uuid)", Backend.WaitFor(group + " ["));
+            // Events of an earlier test's device may still come in; only this device's count.
+            Assert.NotNull(Backend.WaitFor("connect " + dev.Id));
+            Assert.NotNull(Backend.WaitFor(group + " [", ip + "(" + name + " " + name + "-uuid)"));
             return dev;
         }
 
         static void Disconnect(Device dev)
         {
             dev.Dispose();
-            Assert.Equal("disconnect " + dev.Id, Backend.WaitFor("disconnect"));
+            Assert.NotNull(Backend.WaitFor("disconnect " + dev.Id));
         }
 
         static Tuple<string, byte[]> File(string name, string text)

@@ -68,6 +68,7 @@ namespace xdmgr.Tests
         public void TransLisData_SendsSampleWithPatientResultsAndImages()
         {
             dbSL.InsertDicDryGrade(new DataSL.DicDryGInfo(0) { strItemName = "LE", iGrade = 2, strSymbolUnit = "2+", strConventionalUnit = "50", strDescribe_cn = "阳性", strDescribe_en = "positive", bIsPositive = true });
+            dbSL.InsertDicDryGrade(new DataSL.DicDryGInfo(0) { strItemName = "H2O2", iGrade = 1, strSymbolUnit = "1+", strConventionalUnit = "2", strDescribe_cn = "弱阳性", strDescribe_en = "weak" });
             dbSL.InsertDicTangibleGrade(new DataSL.DicTangibleGInfo(0) { iItemType = (int)SL1000_CellType.LEUK, iGrade = 1, strSymbolUnit = "5-15", strDescribe_cn = "少量", strDescribe_en = "few" });
             dbSL.InsertPatient(new DataSL.PatientInfo(0) { strName = "Wang Fang", iAge = 34, iSex = 2, iBednum = 12, iClinicalnum = 3456, strCategory = "outpatient", strBarcode = "LIS-SL" });
             string dir = Path.Combine(xconfig.sl.GetPathRoot(), "lis-sl");
@@ -78,12 +79,11 @@ namespace xdmgr.Tests
                 bmp.Save(Path.Combine(dir, "tg1.jpg"), ImageFormat.Jpeg);
             }
             Result res = Sample(DetectionType.NormalSample, "lis-sl", "LIS-SL");
-            // The device reports every BV item; a negative grade is one it did not measure.
+            // The card measured only two BV items; the others are stored as not measured.
             res.dryChemicalResult = new DryChemicalResultInfo
             {
                 imagePath = "bv.jpg",
-                dryChemicalData = new[] { "pH", "LE", "H2O2", "SNA", "NAG", "PIP", "LA", "OX", "GUS", "GADP" }
-                    .Select(n => new DryChemicalDataInfo { itemName = n, result_grade = (short)(n == "LE" ? 2 : -1) }).ToList()
+                dryChemicalData = new List<DryChemicalDataInfo> { new DryChemicalDataInfo { itemName = "LE", result_grade = 2 }, new DryChemicalDataInfo { itemName = "H2O2", result_grade = 1 } }
             };
             res.lisTangibleValueResult = new List<TangibleValueResultInfo> { new TangibleValueResultInfo { cellType = SL1000_CellType.LEUK, statistical = 9, average = "1.5", result_grade = 1 } };
             int key = (int)dbSL.DataSave(res, dir);
@@ -99,7 +99,7 @@ namespace xdmgr.Tests
             Assert.Equal("12", sample.BedNo);
             Assert.Equal("3456", sample.PatientId);
             Assert.Equal("outpatient", sample.PatientSource);
-            Assert.Equal(new[] { "1 BV_LE 50 阳性", "2 TG_WBC 5-15 少量" }, Lines(sample.ResultList));
+            Assert.Equal(new[] { "1 BV_H2O2 2 弱阳性", "2 BV_LE 50 阳性", "3 TG_WBC 5-15 少量" }, Lines(sample.ResultList));
             Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "bv.jpg")), sample.GraphList.Single(g => g.GraphType == "BV").GraphData);
             var tg = sample.GraphList.Single(g => g.GraphType == "TG");
             Assert.Equal("tg1.jpg", tg.FileName);
@@ -132,7 +132,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void ResultDataUd_GivesStoredDryChemistryAndSedimentItems()
+        public void ResultDataUd_GivesStoredDryChemistryAndSedimentItemsAndImages()
         {
             Result plus = Sample(DetectionType.normal, "lis-ud", "LIS-UD");
             plus.dryChemicalResult = new DryChemicalResultInfo
@@ -150,13 +150,23 @@ namespace xdmgr.Tests
                 new TangibleValueResultInfo { itemName = "RBC", result_sys = "12.4" },
                 new TangibleValueResultInfo { itemName = "X`tal", result_sys = "0.8" }
             };
-            int dryKey = int.Parse(dbUD.GetSample(dbUD.DataSave(plus, "", 0)).strBVdbkeyids);
-            int tanKey = int.Parse(dbUD.GetSample(dbUD.DataSave(ud, "", 1)).strTangibledbkeyids.Split('|').Last());
+            // Each package keeps its images in its own folder; the sediment one also holds the reduced variants.
+            string dry = Directory.CreateDirectory(Path.Combine(xconfig.sl.GetPathRoot(), "lis-ud", "dc")).FullName;
+            string tan = Directory.CreateDirectory(Path.Combine(xconfig.sl.GetPathRoot(), "lis-ud", "tg")).FullName;
+            using (var bmp = new Bitmap(60, 40))
+            {
+                bmp.Save(Path.Combine(dry, "ud.jpg"), ImageFormat.Jpeg);
+                foreach (string name in new[] { "rbc.jpg", "rbc_thumb.jpg", "rbc_zoom.jpg" })
+                    bmp.Save(Path.Combine(tan, name), ImageFormat.Jpeg);
+            }
+            int dryKey = int.Parse(dbUD.GetSample(dbUD.DataSave(plus, dry, 0)).strBVdbkeyids);
+            int tanKey = int.Parse(dbUD.GetSample(dbUD.DataSave(ud, tan, 1)).strTangibledbkeyids.Split('|').Last());
             var results = new List<LibXLis.Result>();
             var graphs = new List<LibXLis.Graph>();
 
             Assert.True(matchsl.ResultDataUd(dryKey, tanKey, 0, ref results, ref graphs));
             Assert.Equal(new[] { "1 DC_WBC 2+ 125 Leu/uL", "2 DC_PH 6.5 6.5", "3 TG_RBC 12.4 ", "4 TG_XTAL 0.8 " }, Lines(results));
+            Assert.Equal(new[] { "DC ud.jpg 60x40", "TG rbc.jpg 6x4" }, graphs.Select(g => { using (var b = new Bitmap(new MemoryStream(g.GraphData))) return g.GraphType + " " + Path.GetFileName(g.FileName) + " " + b.Width + "x" + b.Height; }));
         }
 
         [Fact]
