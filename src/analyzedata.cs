@@ -119,8 +119,8 @@ namespace xdmgr
                             it.isPositive = 0;
                             it.name = name;
                         }
-                        // iColonIndex never changes, so every item gets index 1.
-                        it.index = iColonIndex + 1;
+                        // Items are numbered in frame order from 1.
+                        it.index = ++iColonIndex;
                     }
                     if (ColonIndex != null)
                     {
@@ -144,9 +144,10 @@ namespace xdmgr
         public void SplitTestData(string SrcData, out string ItemName, out string Result)
         {
             Regex regex1 = new Regex(SPACE_pattern);
-            // The search for the space starts at character 3. For example, "PH   6.5" gives name
-            // "PH" and result "6.5". If no space is found, Index is 0 and the name is "".
-            Match ma = regex1.Match(SrcData, 3);
+            // The search for the space starts at character 3, or at the end of a shorter line. For
+            // example, "PH   6.5" gives name "PH" and result "6.5". If no space is found, Index is
+            // 0 and the name is "".
+            Match ma = regex1.Match(SrcData, Math.Min(3, SrcData.Length));
             int pos1 = ma.Index;
             string tmp = SrcData.Substring(0, pos1);
             ItemName = Regex.Replace(tmp, SPACE_pattern, "");

@@ -101,7 +101,7 @@ namespace xdmgr
             else if (matchcommon.mDbType == "sqlite")
             {
                 IteminfoOP op = new IteminfoOP();
-                List<Iteminfo> db_itemInfos = op.QueryByStripType(strStripType);
+                List<Iteminfo> db_itemInfos = op.QueryByStripType(strStripType, strLevel);
                 if (db_itemInfos != null)
                 {
                     for (int i = 0; i < db_itemInfos.Count; i++)

@@ -56,6 +56,8 @@ namespace xdmgr
             //插入规则数据。判断新的规则和原先的规则是否相同。
             Sldbtabs.SampleinfoOP ss = new Sldbtabs.SampleinfoOP();
             var ProSample = ss.ByIdentification(iSampleDBKey);
+            // Nothing is linked to a sample that was not stored.
+            if (ProSample == null) return 0;
             // Each key-id list is built by appending "|" plus a key to an initially empty string,
             // so it always starts with an empty element. For example, "|12|15" splits to ["",
             // "12", "15"], and "" splits to [""]. Split always returns at least one element, so
@@ -164,9 +166,8 @@ namespace xdmgr
             }
             #endregion
 
-            // This is 0 when the sample uuid is empty or blank, or when the insert failed with a
-            // non-negative code. A negative insert result becomes a large unsigned value through
-            // this cast.
+            // The key of the stored sample; 0 is returned above when none was stored, e.g. when
+            // the sample uuid is empty or blank or the insert failed.
             return (uint)iSampleDBKey;
         }
 
@@ -321,7 +322,7 @@ namespace xdmgr
                 else
                 {
                     //如果复检规则是未复检 (1),则改为已复检状态(2)
-                    if (ruleInfo.reteststate == 1) ruleInfo.reteststate = 2;
+                    if (extinfo.reteststate == 1) ruleInfo.reteststate = 2;
                     //找到已存在的记录，则更新
                     int iUpdate = ruleOp.Update(ruleKeyID, ruleInfo);
                     if (iUpdate != 0)
@@ -406,7 +407,7 @@ namespace xdmgr
                     // The path is joined with the system's separator and then every backslash is
                     // doubled. For example, "C:\img" plus "a.png" is stored as "C:\\img\\a.png".
                     // Readers of bvimgpath get the doubled form back unchanged.
-                    bvInfo.bvimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath);
+                    bvInfo.bvimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath ?? "");
                     bvInfo.bvimgpath = bvInfo.bvimgpath.Replace("\\", "\\\\");
                     //状态:0，查看区显示；1，添加后待确认
                     bvInfo.state = 0;

@@ -83,7 +83,7 @@ namespace xdmgr
 
             // Image path is strFilePath joined with the result's relative path, then every
             // backslash is doubled, e.g. C:\a + x.png becomes C:\\a\\x.png in the stored text.
-            var1600Plus.dryimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath);
+            var1600Plus.dryimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath ?? "");
             var1600Plus.dryimgpath = var1600Plus.dryimgpath.Replace("\\", "\\\\");
 
             if (result.dryChemicalResult.dryChemicalData != null)

@@ -56,7 +56,8 @@ namespace xdmgr
         private GuiMarchNotice2 mNotice2 = null;
         
 
-        private List<int> mIps = new List<int>();
+        private List<int> mIps = null;
+        private List<int> mLinkIps = new List<int>();
 
  
 
@@ -241,7 +242,8 @@ namespace xdmgr
         }
 
         /// <summary>
-        /// Keeps the caller's list itself, so later changes by the caller are seen here.
+        /// Keeps the caller's list itself, so later changes by the caller are seen here. Only the
+        /// addresses in it may link and send packages; before it is set, every address may.
         /// </summary>
         public void SetClientAcess(ref List<int> ips)
         {
@@ -254,7 +256,7 @@ namespace xdmgr
             List<int> ips = new List<int>();
             lock (mLockobj)
             {
-                ips.AddRange(mIps);
+                ips.AddRange(mLinkIps);
             }
 
             return ips;
@@ -267,6 +269,11 @@ namespace xdmgr
         private void ReceivedHandler2(uint dwTcpID, uint dwFileID, string strFilePath)
         {
             xlog.log4.LogInfo("file name:" + strFilePath);
+            if (null != mIps && !mIps.Contains((int)dwTcpID))
+            {
+                xlog.log4.LogInfo(dwTcpID + " is not in the client access list, the file is not processed.");
+                return;
+            }
 
             // The receive callback and the worker both touch mListInFiles, so every change goes
             // through mLockobj. Files from one connection are kept in arrival order.
@@ -284,40 +291,39 @@ namespace xdmgr
 
         private void DisconnectHandler2(uint ip)
         {
-            if (null == mDisconnect2)
-            {
-                xlog.log4.LogInfo(ip + "disconnect.but mDisconnect2 callBack is null.");
-                return;
-            }
-
             lock (mLockobj)
             {
-                mIps.Remove((int)ip);
+                mLinkIps.Remove((int)ip);
             }
 
-            // Identification is removed only when a disconnect callback is set, because the null
-            // case returns above.
-            mDisconnect2(ip);
+            // Identification is removed whether or not a disconnect callback is set.
+            if (null == mDisconnect2)
+                xlog.log4.LogInfo(ip + "disconnect.but mDisconnect2 callBack is null.");
+            else
+                mDisconnect2(ip);
             // 结束识别进程也可以在这个地方
             Identify.RemoveIdentify(ip);
         }
         private void ConnectHandler2(uint ip)
         {
-            if (null == mConnect2)
+            if (null != mIps && !mIps.Contains((int)ip))
             {
-                xlog.log4.LogInfo(ip + "connect.but mConnect2 callBack is null.");
+                xlog.log4.LogInfo(ip + " is not in the client access list, it is not linked.");
                 return;
             }
 
             lock (mLockobj)
             {
-                mIps.Add((int)ip);
+                mLinkIps.Add((int)ip);
             }
 
             //发起设备身份验证
-            mConnect2(ip);
-            // Device identification starts only when a connect callback is set; the worker needs
-            // the identified name to pick a device type.
+            if (null == mConnect2)
+                xlog.log4.LogInfo(ip + "connect.but mConnect2 callBack is null.");
+            else
+                mConnect2(ip);
+            // Device identification starts whether or not a connect callback is set; the worker
+            // needs the identified name to pick a device type.
             Identify.xIdentify.Who(ip);
 
         }

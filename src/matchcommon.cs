@@ -5,7 +5,7 @@ namespace xdmgr
 {
     /// <summary>
     /// Constructing any instance sets the shared database type, but the connection is opened only
-    /// once per process.
+    /// once per process; after a failed connect, the next construction tries again.
     /// </summary>
     public class matchcommon
     {
@@ -23,30 +23,29 @@ namespace xdmgr
 
         static private void Init()
         {
-            // The flag is set before the connection is tried, so a failed connect is never retried
-            // in this process. Work outside the lock lets a second thread return before the first
-            // finishes connecting.
+            // The connection is tried under the lock, so a second thread waits until the first
+            // has connected. A failed connect clears the flag, so the next construction tries again.
             lock (mLockobj)
             {
                 if (mInited)
                     return;
                 mInited = true;
-            }
 
-            if (mDbType == "mysql")
-            {
-                InitDB_Mysql();
+                if (mDbType == "mysql")
+                {
+                    InitDB_Mysql();
+                }
+                else if (mDbType == "sqlite")
+                    InitDB_Sqlite();
             }
-            else if (mDbType == "sqlite")
-                InitDB_Sqlite();
         }
 
         private static void InitDB_Mysql()
         {
             string connect = xconfig.common.GetDBConnect();
             string dbname = "ipu_public";
-            // Failures are only logged; nothing is thrown or returned, so callers cannot tell a
-            // failed connect.
+            // Failures are only logged and leave the connect to the next construction; nothing is
+            // thrown or returned, so callers cannot tell a failed connect.
             UDB.UDBHelper udb = Publicdbtabs.MyFactory.CreateDB();
 
             if (udb == null)
@@ -62,6 +61,7 @@ namespace xdmgr
                 }
                 catch (Exception e)
                 {
+                    mInited = false;
                     log4.LogError("数据库连接失败:" + e.ToString() + "数据库名：" + dbname, e);
                 }
             }
@@ -87,6 +87,7 @@ namespace xdmgr
                 }
                 catch (Exception e)
                 {
+                    mInited = false;
                     log4.LogError("数据库连接失败:" + e.ToString() + "连接信息：" + connect + "数据库名：" + dbname, e);
                 }
             }

@@ -1456,23 +1456,25 @@ namespace xdmgr
                     if (curFile.Extension == ".jpg" && !strPreName2.Contains("bv")
                         && !curFile.FullName.Contains("_thumb") && !curFile.FullName.Contains("_zoom"))
                     {
-                        Bitmap source = new Bitmap(curFile.FullName);
-                         // Images are scaled to a tenth of each side before sending. For
-                         // example, 2000x1500 becomes 200x150.
-                         Bitmap thumb=new Bitmap( source, source.Width / 10, source.Height / 10);
-                        MemoryStream ms = new MemoryStream();
-                        thumb.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
-                        //读图片文件转成字节数组
-                        byte[] imagedata = ms.GetBuffer();
-                        lstGraph.Add(new Graph()
+                        using (Bitmap source = new Bitmap(curFile.FullName))
+                        // Images are scaled to a tenth of each side before sending. For
+                        // example, 2000x1500 becomes 200x150.
+                        using (Bitmap thumb=new Bitmap( source, source.Width / 10, source.Height / 10))
+                        using (MemoryStream ms = new MemoryStream())
                         {
-                            GraphId = "",
-                            GraphData = imagedata,
-                            FileName = curFile.Name,
-                            InId = "",
-                            GraphType = strGraphType,
-                            GraphFormat = "jpg"
-                        });
+                            thumb.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                            //读图片文件转成字节数组
+                            byte[] imagedata = ms.ToArray();
+                            lstGraph.Add(new Graph()
+                            {
+                                GraphId = "",
+                                GraphData = imagedata,
+                                FileName = curFile.Name,
+                                InId = "",
+                                GraphType = strGraphType,
+                                GraphFormat = "jpg"
+                            });
+                        }
                     }
                 }
             }

@@ -53,12 +53,14 @@ namespace xdmgr
                 if (receiveData[i] == 0x03)
                 {
                     receiveFlag = false;
-                    // Any bytes after the ETX in the same buffer are dropped, including the start
-                    // of a following frame.
-                    break;
+                    // The frame is passed on at its ETX and the scan goes on, so a following frame
+                    // in the same buffer is kept.
+                    processSL50Data.UnPackageUrine(readData.ToArray());
+                    readData.Clear();
                 }
             }
-            // Also true when no STX was seen, in which case an empty buffer is passed on.
+            // Also true when the buffer ended after an ETX or held no STX, in which case an empty
+            // buffer is passed on.
             if (receiveFlag == false)
             {
                 processSL50Data.UnPackageUrine(readData.ToArray());

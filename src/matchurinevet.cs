@@ -66,7 +66,8 @@ namespace xdmgr
         {
             
             // Builds a frame from STX (0x02) to ETX (0x03), both included, and it may span several
-            // chunks. Anything after ETX in the same chunk is dropped.
+            // chunks. A frame is sent to the parser at its ETX, and the scan goes on with the rest
+            // of the chunk.
             for (int i = 0; i < data.Length; i++)
             {
                 if (data[i] == 0x02)
@@ -80,7 +81,8 @@ namespace xdmgr
                 if (data[i] ==0x03)
                 {
                     receiveFlag = false;
-                    break;
+                    processVetData.UnPackageUrine(Encoding.UTF8.GetBytes(receiveData));
+                    receiveData = "";
                 }
             }
             
@@ -89,9 +91,8 @@ namespace xdmgr
             // possibly empty.
             if(!receiveFlag)
             {
-                // Encoding.Default depends on the system code page. Chars above that range may not
-                // map back to the bytes received.
-                processVetData.UnPackageUrine(Encoding.Default.GetBytes(receiveData));
+                // UTF-8, the encoding the parser decodes the bytes with.
+                processVetData.UnPackageUrine(Encoding.UTF8.GetBytes(receiveData));
                 receiveData = "";
             }
             

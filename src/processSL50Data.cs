@@ -162,7 +162,10 @@ namespace xdmgr
         {
             if (srcData != null)
             {
-                msgDataLst.AddRange(srcData);
+                lock (queueMsgDataLock)
+                {
+                    msgDataLst.AddRange(srcData);
+                }
             }
             // Clearing the flag keeps the GetData loop running; StopAnalysisThread sets it to stop
             // that loop.
@@ -247,42 +250,47 @@ namespace xdmgr
                         qDataLst.TryDequeue(out dtStr);
                     }
 
-                    if (msgDataLst.Count <= 0)
+                    // The serial thread adds to msgDataLst under the same lock.
+                    lock (queueMsgDataLock)
                     {
-                        continue;
-                    }
-                    int iStx = -1;
-                    int iCount = 0;//记录数据长度
-                    int iEtx = -1;
-                    // iStx ends up at the last STX before the first ETX. iCount counts every byte
-                    // from index 0 up to, but not including, the ETX. For example, [STX,a,b,ETX]
-                    // gives iStx 0 and iCount 3, so the range covers 4 bytes, ETX included.
-                    for (int i = 0; i < msgDataLst.Count; i++)
-                    {
-                        //判断起始值位置;存在多包数据在一块的情况；只读取第一包数据；
-                        if (msgDataLst[i] == STX)
+                        if (msgDataLst.Count <= 0)
                         {
-                            iStx = i;
+                            continue;
                         }
-                        else if (msgDataLst[i] == ETX)
+                        int iStx = -1;
+                        int iCount = 0;//记录数据长度
+                        int iEtx = -1;
+                        // iStx ends up at the last STX before the first ETX. iCount counts every byte
+                        // from that STX up to, but not including, the ETX. For example, [x,STX,a,b,ETX]
+                        // gives iStx 1 and iCount 3, so the range covers 4 bytes, ETX included.
+                        for (int i = 0; i < msgDataLst.Count; i++)
                         {
-                            iEtx = i;
-                            break;
+                            //判断起始值位置;存在多包数据在一块的情况；只读取第一包数据；
+                            if (msgDataLst[i] == STX)
+                            {
+                                iStx = i;
+                                iCount = 0;
+                            }
+                            else if (msgDataLst[i] == ETX)
+                            {
+                                iEtx = i;
+                                break;
+                            }
+                            iCount++;
                         }
-                        iCount++;
+                        // With no STX, the buffer is kept as is and the loop waits for more bytes.
+                        if (iStx == -1)
+                        {
+                            continue;
+                        }
+                        //读取数据并转换为字符
+                        byte[] byteStr = msgDataLst.GetRange(iStx, iCount + 1).ToArray();
+                        // Removes everything up to and including the ETX, so any junk before the STX
+                        // goes too and a following frame moves to the front.
+                        msgDataLst.RemoveRange(0, iEtx + 1);
+                        // The frame bytes are decoded as UTF-8 text before parsing.
+                        S = System.Text.Encoding.UTF8.GetString(byteStr);
                     }
-                    // With no STX, the buffer is kept as is and the loop waits for more bytes.
-                    if (iStx == -1)
-                    {
-                        continue;
-                    }
-                    //读取数据并转换为字符
-                    byte[] byteStr = msgDataLst.GetRange(iStx, iCount + 1).ToArray();
-                    // Removes everything up to and including the ETX, so any junk before the STX
-                    // goes too and a following frame moves to the front.
-                    msgDataLst.RemoveRange(0, iEtx + 1);
-                    // The frame bytes are decoded as UTF-8 text before parsing.
-                    S = System.Text.Encoding.UTF8.GetString(byteStr);
 
                     //解析字符
                     AnalyzeData analysData = new AnalyzeData();

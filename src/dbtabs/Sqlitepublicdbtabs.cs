@@ -16,6 +16,12 @@ namespace Sqlitepublicdbtabs
         {
             return Select("striptype = @p0 ORDER BY sortnum, id", s);
         }
+
+        public List<Iteminfo> QueryByStripType(string s, string l)
+        {
+            var args = new List<object> { s };
+            return Select("striptype = @p0 AND level IN (" + InList(l, args) + ") ORDER BY sortnum, id", args.ToArray());
+        }
     }
 
     public class Referenceinfo

@@ -7,7 +7,7 @@ namespace xdmgr.Tests
         [Fact]
         public void UnPackage_ReadsNumberDateTimeAndItems()
         {
-            string frame = "\x02\r\nID:A12\r\nNO.0012 2026-12-13\r\n10:21:05\r\n*LE   +2\r\nPH    6.5\r\n\x03\r\n";
+            string frame = "\x02\r\nID:A12\r\nNO.0012 2026-12-13\r\n10:21:05\r\n*LE   +2\r\nPH    6.5\r\nOK\r\n\x03\r\n";
 
             var res = new AnalyzeData().UnPackage<DataUrine.SampleResult>(frame);
 
@@ -15,13 +15,15 @@ namespace xdmgr.Tests
             Assert.Equal("0012", res.No);
             Assert.Equal("2026-12-13", res.Date);
             Assert.Equal("10:21:05", res.Time);
-            Assert.Equal(2, res.itemResults.Count);
+            Assert.Equal(3, res.itemResults.Count);
             Assert.Equal("LE", res.itemResults[0].name);
             Assert.Equal("+2", res.itemResults[0].results);
             Assert.Equal(1, res.itemResults[0].isPositive);
             Assert.Equal("PH", res.itemResults[1].name);
             Assert.Equal("6.5", res.itemResults[1].results);
             Assert.Equal(0, res.itemResults[1].isPositive);
+            // A line shorter than the name field is kept as a result without a name.
+            Assert.Equal("OK", res.itemResults[2].results);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace xdmgr.Tests
@@ -37,7 +39,9 @@ namespace xdmgr.Tests
                 int glu = new Sqlitepublicdbtabs.IteminfoOP().Insert(new Sqlitepublicdbtabs.Iteminfo { striptype = "Urine_Chemical", itemname = "Glu", level = 1, sortnum = 9999 });
                 Assert.Contains(dbComm.GetUrineItems(), i => i.iKeyId == glu);
                 Assert.Equal(glu, dbComm.GetUrineItemsDic()[xconfig.urinevet.Urine_DryChemicalType.GLU].iKeyId);
+                int level2 = new Sqlitepublicdbtabs.IteminfoOP().Insert(new Sqlitepublicdbtabs.Iteminfo { striptype = "Urine_Chemical", itemname = "Glu2", level = 2, sortnum = 9999 });
                 Assert.Contains(dbComm.GetItemInfos("Urine_Chemical", "1"), i => i.iKeyId == glu);
+                Assert.DoesNotContain(dbComm.GetItemInfos("Urine_Chemical", "1"), i => i.iKeyId == level2);
                 Assert.Empty(dbComm.GetItemInfos("Urine_Chemical"));
                 Assert.Contains("Urine_Chemical", dbComm.GetStripTypeList());
                 Assert.DoesNotContain(strip, dbComm.GetStripTypeList());
@@ -59,6 +63,28 @@ namespace xdmgr.Tests
             {
                 new matchcommon("");
             }
+        }
+
+        [Fact]
+        public void FailedConnect_IsTriedAgainByTheNextConstruction()
+        {
+            TestDb.Open();
+            FieldInfo inited = typeof(matchcommon).GetField("mInited", BindingFlags.NonPublic | BindingFlags.Static);
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "xdmgr.config.json");
+            string settings = File.ReadAllText(file);
+            inited.SetValue(null, false);
+            try
+            {
+                File.WriteAllText(file, settings.Replace("Port=3306", "Port=1"));
+                new matchcommon("");
+                Assert.False((bool)inited.GetValue(null));
+            }
+            finally
+            {
+                File.WriteAllText(file, settings);
+            }
+            new matchcommon("");
+            Assert.True((bool)inited.GetValue(null));
         }
 
         [Fact]

@@ -129,12 +129,18 @@ namespace xdmgr.Tests
             int rule = Key(s.strRuledbkeyids);
             Assert.Equal(1, dbSL.GetRule(rule).iReDetectionFlag);
 
-            Assert.Equal(key, dbSL.DataSave(Sl(u, "", "", "", 1, new[] { Dry("LE", 1) }), "files"));
+            // The retest comes without a retest flag or an image; the rule is marked retested.
+            Result retest = Sl(u, "", "", "", 0, new[] { Dry("LE", 1) });
+            retest.dryChemicalResult.imagePath = null;
+            Assert.Equal(key, dbSL.DataSave(retest, "files"));
             DataComm.SampleInfo again = dbSL.GetSample((int)key);
             Assert.Equal("|" + rule, again.strRuledbkeyids);
             Assert.Matches(@"^\|\d+\|\d+$", again.strBVdbkeyids);
             Assert.StartsWith(s.strBVdbkeyids + "|", again.strBVdbkeyids);
             Assert.Equal(2, dbSL.GetRule(rule).iReDetectionFlag);
+
+            // No uuid: no sample is stored, and nothing is linked to it.
+            Assert.Equal(0u, dbSL.DataSave(Sl("", "", "", "", 0, new[] { Dry("LE", 1) }), "files"));
         }
 
         [Fact]

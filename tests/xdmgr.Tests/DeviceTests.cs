@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -88,17 +89,53 @@ namespace xdmgr.Tests
         [Fact]
         public void J2_ConnectIdentifyAndDisconnect()
         {
-            var linked = new System.Collections.Generic.List<int>();
-            Init.mBase.SetClientAcess(ref linked);
-            Device dev = Connect("127.0.0.2", "SL1000", "sl");
+            // Only 127.0.0.2 may link and send packages.
+            var allowed = new List<int> { (int)BitConverter.ToUInt32(IPAddress.Parse("127.0.0.2").GetAddressBytes(), 0) };
+            Init.mBase.SetClientAcess(ref allowed);
+            try
+            {
+                using (var outsider = new Device("127.0.0.6", "SL1000", "SL1000-uuid"))
+                {
+                    Device dev = Connect("127.0.0.2", "SL1000", "sl");
+                    outsider.SendZip("o.zip", File("result.json", SlResult(0, "J2-outsider")));
+                    Thread.Sleep(1000);
+                    dev.SendZip("r.zip", File("result.json", SlResult(0, "J2")));
+                    Assert.Equal("J2", dbSL.GetSample(Id(Backend.WaitFor("sl "))).strSampleId);
 
-            Assert.Equal(new[] { (int)dev.Id }, Init.mBase.GetAllLinking());
-            Assert.Equal("127.0.0.2(SL1000 SL1000-uuid)", Identify.WhoWithIP(dev.Id));
+                    Assert.Equal(new[] { (int)dev.Id }, Init.mBase.GetAllLinking());
+                    Assert.Equal("127.0.0.2(SL1000 SL1000-uuid)", Identify.WhoWithIP(dev.Id));
+                    Assert.Null(Identify.WhoWithIP(outsider.Id));
 
-            Disconnect(dev);
-            Assert.Equal("sl []", Backend.WaitFor("sl ["));
-            Assert.Empty(Init.mBase.GetAllLinking());
-            Assert.Null(Identify.WhoWithIP(dev.Id));
+                    Disconnect(dev);
+                    Assert.Equal("sl []", Backend.WaitFor("sl ["));
+                    Assert.Empty(Init.mBase.GetAllLinking());
+                    Assert.Null(Identify.WhoWithIP(dev.Id));
+                }
+            }
+            finally
+            {
+                List<int> every = null;
+                Init.mBase.SetClientAcess(ref every);
+            }
+        }
+
+        [Fact]
+        public void J2_IdentificationFollowsTheLinkWithoutGuiConnectCallbacks()
+        {
+            Init.mBase.SetConnectPort2(null);
+            Init.mBase.SetDisconnectPort2(null);
+            try
+            {
+                var dev = new Device("127.0.0.7", "UD2000", "UD2000-uuid");
+                Assert.NotNull(Backend.WaitFor("ud [", "127.0.0.7(UD2000 UD2000-uuid)"));
+                dev.Dispose();
+                Assert.Equal("ud []", Backend.WaitFor("ud ["));
+            }
+            finally
+            {
+                Init.mBase.SetConnectPort2(ip => Backend.Events.Add("connect " + ip));
+                Init.mBase.SetDisconnectPort2(ip => Backend.Events.Add("disconnect " + ip));
+            }
         }
 
         [Fact]

@@ -16,16 +16,16 @@ namespace xdmgr.Tests
             if (mVet == null) mVet = new matchurinevet();
         }
 
-        /// <summary>Plays the frame through the HID stand-in in two chunks split at cut and gives the id the GUI callback got.</summary>
-        static int Play(string frame, int cut)
+        /// <summary>Plays the frames through the HID stand-in in two chunks split at cut and gives the ids the GUI callback got.</summary>
+        static int[] Play(string frame, int cut, int count = 1)
         {
             var ids = new BlockingCollection<int>();
             matchurinevet.SetGuiPort_urine(ids.Add);
             mVet.hidVet.DeviceSend(frame.Substring(0, cut));
             mVet.hidVet.DeviceSend(frame.Substring(cut));
-            int id;
-            Assert.True(ids.TryTake(out id, 10000), "the urine callback was not called");
-            return id;
+            var got = new int[count];
+            for (int i = 0; i < count; i++) Assert.True(ids.TryTake(out got[i], 10000), "the urine callback was not called");
+            return got;
         }
 
         [Fact]
@@ -35,7 +35,7 @@ namespace xdmgr.Tests
             Assert.True(catId > 0);
             string frame = "\x02\r\nNO.0007 2026-12-14\r\nCAT   09:30:00\r\n*GLU  +1\r\nPH    6.5\r\nLEU   NEG\r\n\x03\r\n";
 
-            int id = Play(frame, frame.IndexOf("PH"));
+            int id = Play(frame, frame.IndexOf("PH"))[0];
 
             var sample = urineSample(id);
             Assert.Equal("0007", sample.strSampleId);
@@ -58,12 +58,16 @@ namespace xdmgr.Tests
         public void FrameWithoutItemsOfUnknownAnimal_GivesUrineAndAnimalTypeZero()
         {
             string frame = "\x02\r\nNO.0008 2026-12-14\r\nDOG   09:31:00\r\n\x03\r\n";
+            // The second chunk ends the first frame and holds a whole second one.
+            string next = "\x02\r\nNO.0009 2026-12-14\r\nDOG   09:32:00\r\n\x03\r\n";
 
-            var sample = urineSample(Play(frame, 3));
+            int[] ids = Play(frame + next, 3, 2);
 
+            var sample = urineSample(ids[0]);
             Assert.Equal("DOG", sample.strAnimalType);
             Assert.Equal(0, sample.iAnimalTypeId);
             Assert.Equal(0, sample.iUrineDataId);
+            Assert.Equal("0009", urineSample(ids[1]).strSampleId);
         }
 
         static DataUrine.SampleInfo urineSample(int id)
