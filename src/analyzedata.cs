@@ -20,16 +20,15 @@ namespace xdmgr
             // Blank lines are removed, so i counts only non-empty lines.
             string[] srcDataArr = srcData.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             DataUrine.SampleResult res = new DataUrine.SampleResult();
-            List<DataUrine.ItemResult> item = new List<DataUrine.ItemResult>();
-            int iColonIndex = 0;
-            int OrderIndex = 0;
-            T retData;
+            List<DataUrine.ItemResult> items = new List<DataUrine.ItemResult>();
+            int iItemIndex = 0;
+            int timeLineIndex = 0;
             for (int i = 0; i < srcDataArr.Length; i++)
             {
                 if (srcDataArr[i].Trim().Length == 0) continue;
                 DataUrine.ItemResult it = new DataUrine.ItemResult();
                 string name;
-                string ColonIndex;
+                string value;
                 if (i == 0)
                 {
                     Regex regStx = new Regex("^" + STX_pattern);
@@ -50,10 +49,10 @@ namespace xdmgr
                     {
                         string[] srcDataArrId = srcDataArr[i].Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                         int idIndex = 0;
-                        foreach (var item1 in srcDataArrId)
+                        foreach (var segment in srcDataArrId)
                         {
                             idIndex++;
-                            if (item1.Trim().ToLower() == "id")
+                            if (segment.Trim().ToLower() == "id")
                             {
                                 break;
                             }
@@ -70,23 +69,22 @@ namespace xdmgr
                     }
                 }   
                 //分割数据
-                SplitTestData(srcDataArr[i], out name, out ColonIndex);
+                SplitTestData(srcDataArr[i], out name, out value);
                 //赋值结构体
-                if (i == OrderIndex)
+                if (i == timeLineIndex)
                 {
-                    Regex reg1 = new Regex("[A-Za-z]");
+                    Regex regLetter = new Regex("[A-Za-z]");
                     // If the line contains letters, the first field is the animal type and the
                     // rest is the time. Otherwise the whole line with its spaces removed is taken
                     // as the time.
-                    if (reg1.IsMatch(srcDataArr[i]))//判断条码是否有字母？存在条码中带空格时，只取条码中的数字
+                    if (regLetter.IsMatch(srcDataArr[i]))//判断条码是否有字母？存在条码中带空格时，只取条码中的数字
                     {
                         res.AnimalType = name;
-                        res.Time = ColonIndex;
+                        res.Time = value;
                     }
                     else
                     {
-                        string TimeS = Regex.Replace(srcDataArr[i], SPACE_pattern, "");
-                        res.Time = TimeS;
+                        res.Time = Regex.Replace(srcDataArr[i], SPACE_pattern, "");
                     }
                 }
                 else if (srcDataArr[i].Contains("NO.") || srcDataArr[i].Contains("No."))
@@ -100,8 +98,8 @@ namespace xdmgr
                     {
                         res.No = "";
                     }
-                    res.Date = ColonIndex;
-                    OrderIndex = i + 1;
+                    res.Date = value;
+                    timeLineIndex = i + 1;
                 }
                 else
                 {
@@ -120,20 +118,19 @@ namespace xdmgr
                             it.name = name;
                         }
                         // Items are numbered in frame order from 1.
-                        it.index = ++iColonIndex;
+                        it.index = ++iItemIndex;
                     }
-                    if (ColonIndex != null)
+                    if (value != null)
                     {
-                        it.results = ColonIndex;
+                        it.results = value;
                     }                
-                    item.Add(it);
-                    res.itemResults = item;
+                    items.Add(it);
+                    res.itemResults = items;
                 }                
             }
             // Convert.ChangeType only succeeds here when T is SampleResult; any other T throws
             // InvalidCastException.
-            retData = (T)Convert.ChangeType(res, typeof(T));
-            return retData;
+            return (T)Convert.ChangeType(res, typeof(T));
         }
         /// <summary>
         /// 分割数据 以空格为分隔
@@ -143,28 +140,26 @@ namespace xdmgr
         /// <param name="Result"></param>
         public void SplitTestData(string SrcData, out string ItemName, out string Result)
         {
-            Regex regex1 = new Regex(SPACE_pattern);
+            Regex regSpace = new Regex(SPACE_pattern);
             // The search for the space starts at character 3, or at the end of a shorter line. For
-            // example, "PH   6.5" gives name "PH" and result "6.5". If no space is found, Index is
-            // 0 and the name is "".
-            Match ma = regex1.Match(SrcData, Math.Min(3, SrcData.Length));
-            int pos1 = ma.Index;
-            string tmp = SrcData.Substring(0, pos1);
-            ItemName = Regex.Replace(tmp, SPACE_pattern, "");
+            // example, "PH   6.5" gives name "PH" and result "6.5". If no space is found, nameEnd
+            // is 0 and the name is "".
+            int nameEnd = regSpace.Match(SrcData, Math.Min(3, SrcData.Length)).Index;
+            ItemName = Regex.Replace(SrcData.Substring(0, nameEnd), SPACE_pattern, "");
 
-            Regex regex2 = new Regex("[^" + SPACE_pattern + "]");
-            MatchCollection mac = regex2.Matches(SrcData, pos1);
-            if (mac.Count < 1)
+            Regex regNonSpace = new Regex("[^" + SPACE_pattern + "]");
+            MatchCollection nonSpaces = regNonSpace.Matches(SrcData, nameEnd);
+            if (nonSpaces.Count < 1)
             {
                 Result = "";
                 return;
             }
-            int pos2 = mac[0].Index;
-            int pos3 = mac[mac.Count - 1].Index;
+            int resultStart = nonSpaces[0].Index;
+            int resultEnd = nonSpaces[nonSpaces.Count - 1].Index;
 
             // Spans from the first to the last non-space character, so spaces inside the value are
             // kept.
-            Result = SrcData.Substring(pos2, pos3 - pos2 + 1);
+            Result = SrcData.Substring(resultStart, resultEnd - resultStart + 1);
         }
     }
 }
