@@ -42,7 +42,7 @@ namespace xdmgr
             {
                 // Bytes before an STX are dropped. The flag survives across calls, so a frame
                 // split over several reads keeps accumulating.
-                if (receiveData[i] == 0x02)
+                if (receiveData[i] == ProcessData.STX)
                 {
                     receiveFlag = true;
                 }
@@ -50,7 +50,7 @@ namespace xdmgr
                 {
                     readData.Add(receiveData[i]);
                 }
-                if (receiveData[i] == 0x03)
+                if (receiveData[i] == ProcessData.ETX)
                 {
                     receiveFlag = false;
                     // The frame is passed on at its ETX and the scan goes on, so a following frame

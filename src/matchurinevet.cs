@@ -65,12 +65,12 @@ namespace xdmgr
         private string UrineDataReceived(string data)
         {
             
-            // Builds a frame from STX (0x02) to ETX (0x03), both included, and it may span several
+            // Builds a frame from STX to ETX, both included, and it may span several
             // chunks. A frame is sent to the parser at its ETX, and the scan goes on with the rest
             // of the chunk.
             for (int i = 0; i < data.Length; i++)
             {
-                if (data[i] == 0x02)
+                if (data[i] == ProcessData.STX)
                 {
                     receiveFlag = true;
                 }
@@ -78,7 +78,7 @@ namespace xdmgr
                 {
                     receiveData += data[i];
                 }
-                if (data[i] ==0x03)
+                if (data[i] == ProcessData.ETX)
                 {
                     receiveFlag = false;
                     processVetData.UnPackageUrine(Encoding.UTF8.GetBytes(receiveData));

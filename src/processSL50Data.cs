@@ -151,8 +151,8 @@ namespace xdmgr
             threadAnalyticalData.Start();
         }
         #region DataProcess
-        private const Byte STX = 0x02;
-        private const Byte ETX = 0x03;
+        public const Byte STX = 0x02;
+        public const Byte ETX = 0x03;
         private Queue<byte[]> queueMsgData = new Queue<byte[]>();
 
 
@@ -195,23 +195,22 @@ namespace xdmgr
             // Only ends the GetData loop; AnalyticalData loops forever.
             mThRunning = true;
         }
-        int mLen = 102400;
         private static object queueMsgDataLock1 = new object();
         /// <summary>
         /// 分析数据
         /// </summary>
         private void AnalyticalData()
         {
-            string datalong = "";
+            string frameText = "";
             while (true)
             {
                 // Polls every 300 ms instead of blocking on the queue.
                 System.Threading.Thread.Sleep(300);
                 if (!qLst.IsEmpty)
                 {
-                    AnalyzeData analysData = new AnalyzeData();
-                    qLst.TryDequeue(out datalong);
-                    var results = analysData.UnPackage<DataUrine.SampleResult>(datalong);
+                    AnalyzeData analyzer = new AnalyzeData();
+                    qLst.TryDequeue(out frameText);
+                    var results = analyzer.UnPackage<DataUrine.SampleResult>(frameText);
                     if (analysisCB != null)
                     {
                         // Runs the callback asynchronously, so a save error does not reach this
@@ -233,11 +232,9 @@ namespace xdmgr
         /// </summary>
         private void GetData()
         {
-            byte[] rData = new byte[mLen];
-
             byte[] dtStr = null;
 
-            string S = "";
+            string frameText = "";
 
             while (!mThRunning)
             {
@@ -284,17 +281,17 @@ namespace xdmgr
                             continue;
                         }
                         //读取数据并转换为字符
-                        byte[] byteStr = msgDataLst.GetRange(iStx, iCount + 1).ToArray();
+                        byte[] frameBytes = msgDataLst.GetRange(iStx, iCount + 1).ToArray();
                         // Removes everything up to and including the ETX, so any junk before the STX
                         // goes too and a following frame moves to the front.
                         msgDataLst.RemoveRange(0, iEtx + 1);
                         // The frame bytes are decoded as UTF-8 text before parsing.
-                        S = System.Text.Encoding.UTF8.GetString(byteStr);
+                        frameText = System.Text.Encoding.UTF8.GetString(frameBytes);
                     }
 
                     //解析字符
-                    AnalyzeData analysData = new AnalyzeData();
-                    var result = analysData.UnPackage<DataUrine.SampleResult>(S);
+                    AnalyzeData analyzer = new AnalyzeData();
+                    var result = analyzer.UnPackage<DataUrine.SampleResult>(frameText);
                     // Called on this thread, and also with a default result when the frame markers
                     // fail to match.
                     analysisCB.Invoke(result);
