@@ -152,7 +152,7 @@ namespace xdmgr
             objDin.SetDebug(false);
             // Listening starts only after all callbacks and the LIS link are set up, so no event
             // arrives before its handler exists.
-            bool ret = objDin.Connect();
+            objDin.Connect();
             xlog.log4.LogInfo("Listening tcpPort : " + tcpPort);
         }
 
@@ -346,15 +346,15 @@ namespace xdmgr
         /// Unzips into strDisPath and returns the extracted path, or an empty string when the unzip
         /// throws.
         /// </summary>
-        string DateUnZip(string strSourcePath, string strDisPath)
+        string DataUnZip(string strSourcePath, string strDestPath)
         {
 
-            xlog.log4.LogInfo("准备解压文件:" + strSourcePath + ". 存放目录:" + strDisPath);
+            xlog.log4.LogInfo("准备解压文件:" + strSourcePath + ". 存放目录:" + strDestPath);
         
             string ret = "";
             try
             {
-                ret = LibCSharpZip.ZipApi.Unzip(strSourcePath, strDisPath + "\\");
+                ret = LibCSharpZip.ZipApi.Unzip(strSourcePath, strDestPath + "\\");
             }
             catch (System.Exception ex)
             {
@@ -490,9 +490,9 @@ namespace xdmgr
                 // earlier packages.
                 string destPath = mstrUnzipPath + "\\" + xipucomm.xip.IntIp2StrIP(tcpId) + "\\" + System.DateTime.Now.ToString("yyyyMMdd");
 
-                // DateUnZip returns an empty string on failure, so empty is the only failure
+                // DataUnZip returns an empty string on failure, so empty is the only failure
                 // signal checked here.
-                string unzipPath = DateUnZip(strPath, destPath);
+                string unzipPath = DataUnZip(strPath, destPath);
                 if ("" == unzipPath)
                 {
                     xlog.log4.LogError("文件的解压失败。" + strPath);
@@ -503,10 +503,9 @@ namespace xdmgr
 
                 {
                    
-                    var strPathChecked = unzipPath;
                     try
                     {
-                        var jsonTxt = xipucomm.xfiles.ReadAllJsonText(strPathChecked + "\\result.json");
+                        var jsonTxt = xipucomm.xfiles.ReadAllJsonText(unzipPath + "\\result.json");
                         object objData = null;
                         // The device type comes from the name recorded for this connection during
                         // identification. The name is lowercased, so matching ignores case. Any
@@ -525,7 +524,7 @@ namespace xdmgr
                                 uint id = 0;
                                 // id stays 0 when no save callback is set, and that 0 is still
                                 // passed to the display callback.
-                                if (null != mSaveCB_sl) id = mSaveCB_sl(objData, strPathChecked);
+                                if (null != mSaveCB_sl) id = mSaveCB_sl(objData, unzipPath);
                                 // Normal, precision and repeat results are shown on the sediment
                                 // view; every other detection type goes to the QC view.
                                 if (xjson.sl1000.DetectionType.normal == testtype ||
@@ -536,9 +535,9 @@ namespace xdmgr
                                     // thumbnails are rebuilt and renamed for each .json file.
                                     if (xjson.sl1000.DetectionType.repeatNormal == testtype)
                                     {
-                                        if (System.IO.Directory.Exists(strPathChecked))
+                                        if (System.IO.Directory.Exists(unzipPath))
                                         {
-                                            System.IO.DirectoryInfo folder = new System.IO.DirectoryInfo(strPathChecked);
+                                            System.IO.DirectoryInfo folder = new System.IO.DirectoryInfo(unzipPath);
                                             System.IO.FileInfo[] files = folder.GetFiles();
                                             foreach (var singleFile in files)
                                             {
@@ -633,7 +632,7 @@ namespace xdmgr
                             }
                             else
                             {
-                                xlog.log4.LogError("SL1000 文件json解析失败。" + strPathChecked + "\\result.json");
+                                xlog.log4.LogError("SL1000 文件json解析失败。" + unzipPath + "\\result.json");
                             }
                         }
                         else if (devName.Contains("ud"))
@@ -643,13 +642,13 @@ namespace xdmgr
                             if (null != objData)
                             {
                                 uint id = 0;
-                                if (null != mSaveCB_ud) id = mSaveCB_ud(objData, strPathChecked);
+                                if (null != mSaveCB_ud) id = mSaveCB_ud(objData, unzipPath);
                                 if (null != mGuiShow_ud)
                                     mGuiShow_ud(id);
                             }
                             else
                             {
-                                xlog.log4.LogError("UD2000 文件json解析失败。" + strPathChecked + "\\result.json");
+                                xlog.log4.LogError("UD2000 文件json解析失败。" + unzipPath + "\\result.json");
                             }
                         }
                         else if (devName.Contains("plus")) 
@@ -659,19 +658,19 @@ namespace xdmgr
                             if (null != objData)
                             {
                                 uint id = 0;
-                                if (null != mSaveCB_plus) id = mSaveCB_plus(objData, strPathChecked);
+                                if (null != mSaveCB_plus) id = mSaveCB_plus(objData, unzipPath);
                                 if (null != mGuiShow_plus)
                                     mGuiShow_plus(id);
                             }
                             else
                             {
-                                xlog.log4.LogError("U1600 PLUS 文件json解析失败。" + strPathChecked + "\\result.json");
+                                xlog.log4.LogError("U1600 PLUS 文件json解析失败。" + unzipPath + "\\result.json");
                             }
                         }
                     }
                     catch (System.Exception ex)
                     {
-                        xlog.log4.LogError("文件json解析失败。" + strPathChecked + "\\result.json   " + ex.Message);
+                        xlog.log4.LogError("文件json解析失败。" + unzipPath + "\\result.json   " + ex.Message);
                     }
                 }
             }
