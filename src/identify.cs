@@ -25,7 +25,7 @@ namespace xdmgr
             xIdentify.SetClass("ipu");
             xIdentify.SetName("ipu");
             xIdentify.SetVersion("v1.00.1");
-            // The second advertised port is the serial-link port read from configuration.
+            // The second advertised port is the device TCP port read from configuration.
             xIdentify.SetPort2(xconfig.sl.SLport.ToString());
             // Holding the callback in a static field keeps the delegate reachable while the
             // discovery library may still call it.
@@ -137,10 +137,7 @@ namespace xdmgr
             // Returns null for an unknown IP.
             if (mDevConnectInfos.ContainsKey(dwIp) == false) return null;
             var info = mDevConnectInfos[dwIp];
-            string ip = info.ip.ToString();
-            string name = info.name;
-            string id = info.id;
-            return ip + "(" + name + " " + id + ")";
+            return info.ip + "(" + info.name + " " + info.id + ")";
         }
         /// <summary>
         /// 获取连接信息通知

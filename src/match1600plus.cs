@@ -28,13 +28,13 @@ namespace xdmgr
         private object UnpackJson(string strContent, ref DetectionType testType)
         {
             testType = DetectionType.EM_NONE;
-            var lisResult = xjson.JsonManager.UnPackage<System.Collections.Generic.List<Result>>(strContent);
-            if (lisResult != null && lisResult.Count > 0)
+            var lstResults = xjson.JsonManager.UnPackage<System.Collections.Generic.List<Result>>(strContent);
+            if (lstResults != null && lstResults.Count > 0)
             {
-                testType = lisResult[0].sampleResult.testType;
+                testType = lstResults[0].sampleResult.testType;
             }
 
-            return lisResult;
+            return lstResults;
         }
 
         //返回存储的uint值
@@ -42,14 +42,13 @@ namespace xdmgr
         {
             uint iret = 0;
 
-            var lisResult = (System.Collections.Generic.List<Result>)obj;
-            if (lisResult != null && lisResult.Count > 0)
+            var lstResults = (System.Collections.Generic.List<Result>)obj;
+            if (lstResults != null && lstResults.Count > 0)
             {
-                var result0 = lisResult[0];
                 // The flag is pushed just before each save so dbUD queues this chemistry result
                 // for pairing only after a stream has arrived.
                 dbUD.SetMatchState(mNeedMatch);
-                iret = (uint) dbUD.DataSave(result0, unzipPath, 0);
+                iret = (uint) dbUD.DataSave(lstResults[0], unzipPath, 0);
             }
             else
             {

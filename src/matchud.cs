@@ -32,13 +32,13 @@ namespace xdmgr
         {
             testType = DetectionType.EM_NONE;
             // Test type is taken from the first result only; a null or empty list yields EM_NONE.
-            var lisResult = xjson.JsonManager.UnPackage<System.Collections.Generic.List<Result>>(strContent);
-            if (lisResult != null && lisResult.Count > 0)
+            var lstResults = xjson.JsonManager.UnPackage<System.Collections.Generic.List<Result>>(strContent);
+            if (lstResults != null && lstResults.Count > 0)
             {
-                testType = lisResult[0].sampleResult.testType;
+                testType = lstResults[0].sampleResult.testType;
             }
 
-            return lisResult;
+            return lstResults;
         }
 
         //返回存储的uint值
@@ -48,11 +48,10 @@ namespace xdmgr
 
             // Only the first result is saved, as a particle-count result (devType 1); the rest are
             // ignored. A negative id would wrap when cast to uint.
-            var lisResult = (System.Collections.Generic.List<Result>)obj;
-            if (lisResult != null && lisResult.Count > 0)
+            var lstResults = (System.Collections.Generic.List<Result>)obj;
+            if (lstResults != null && lstResults.Count > 0)
             {
-                var result0 = lisResult[0];
-                iret = (uint) dbUD.DataSave(result0, unzipPath, 1);
+                iret = (uint) dbUD.DataSave(lstResults[0], unzipPath, 1);
             }
             else
             {
