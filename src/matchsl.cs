@@ -57,16 +57,16 @@ namespace xdmgr
             // The second argument is a show-state filter. The tangible strip uses "2" here and the
             // BV strip uses "1".
             List<DataComm.ItemInfo> lst = dbComm.GetItemInfos(xconfig.sl.StripType.Tangiable.ToString(), "2");
-            Dictionary<int, Publicdbtabs.ItemInfo> dic = Data2(lst);
+            Dictionary<int, Publicdbtabs.ItemInfo> dic = ToPublicItemInfos(lst);
             xconfig.sl.stripItemInfos[xconfig.sl.StripType.Tangiable] = dic;
             
             List<DataComm.ItemInfo> lstBV = dbComm.GetItemInfos(xconfig.sl.StripType.BV.ToString(), "1");
-            Dictionary<int, Publicdbtabs.ItemInfo> dicBV = Data2(lstBV);
+            Dictionary<int, Publicdbtabs.ItemInfo> dicBV = ToPublicItemInfos(lstBV);
             xconfig.sl.stripItemInfos[xconfig.sl.StripType.BV] = dicBV;
 
         }
         //Datacomm To Publicdbtabs
-        private static Dictionary<int, Publicdbtabs.ItemInfo> Data2(List<DataComm.ItemInfo> lst)
+        private static Dictionary<int, Publicdbtabs.ItemInfo> ToPublicItemInfos(List<DataComm.ItemInfo> lst)
         {
             Dictionary<int, Publicdbtabs.ItemInfo> dic = new Dictionary<int, Publicdbtabs.ItemInfo>();
             for (int i = 0; i < lst.Count; i++)
@@ -870,10 +870,7 @@ namespace xdmgr
             if (iSampleDBKeyID > 0)
             {
                 //初始化lis数据
-                SampleInfo shinfo = new SampleInfo(0);
-                string strInstrId = "";
-                shinfo = dbSL.GetSample(iSampleDBKeyID);
-                strInstrId = "SL-1000";
+                SampleInfo shinfo = dbSL.GetSample(iSampleDBKeyID);
 
                 // GetSample reports a missing sample with a key of -1.
                 if (shinfo.iSampleDBKey != -1)
@@ -884,7 +881,7 @@ namespace xdmgr
                     
                     try
                     {
-                        sinfo.InstrId = strInstrId;//设备ID
+                        sinfo.InstrId = "SL-1000";//设备ID
                         sinfo.SampleId = shinfo.strSampleId;
                         sinfo.TubeId = shinfo.iTubeNum.ToString();//试管ID
                         sinfo.RackId = shinfo.iTubeRackNum.ToString();//试管架ID
@@ -1237,7 +1234,7 @@ namespace xdmgr
                 string stritemShowState = xconfig.sl.GetLevel2ItemShowState()==0 ? "1" : "1,2";
                 List<DataComm.ItemInfo> lst = dbComm.GetItemInfos(xconfig.sl.StripType.Tangiable.ToString(), stritemShowState);
                 Dictionary<SL1000_CellType, DataComm.ItemInfo> dicItems = new Dictionary<SL1000_CellType, DataComm.ItemInfo>();
-                Dictionary<SL1000_CellType, TangibleDetectInfo_Sub> dicValues2 = new Dictionary<SL1000_CellType, TangibleDetectInfo_Sub>();
+                Dictionary<SL1000_CellType, TangibleDetectInfo_Sub> dicSubInfos = new Dictionary<SL1000_CellType, TangibleDetectInfo_Sub>();
                 for (int i = 0; i < lst.Count; i++)
                 {
                     TangibleDetectInfo_Sub stInfo=new TangibleDetectInfo_Sub();
@@ -1362,13 +1359,13 @@ namespace xdmgr
                             stInfo.lstData = tinfo.lstPyocyte;
                             break;
                     }
-                    dicValues2[(SL1000_CellType)lst[i].iItemtype] = stInfo;
+                    dicSubInfos[(SL1000_CellType)lst[i].iItemtype] = stInfo;
                 }
                 try
                 {
                     foreach (var item in dicItems)
                     {
-                        TangibleDetectInfo_Sub sub = dicValues2.FirstOrDefault(q => q.Key == item.Key).Value;
+                        TangibleDetectInfo_Sub sub = dicSubInfos.FirstOrDefault(q => q.Key == item.Key).Value;
                         // lstData is indexed by TangibleDetectInfoIndex, so fewer than six entries
                         // are treated as no result.
                         if (sub.lstData != null && sub.lstData.Count>5)
@@ -1434,8 +1431,7 @@ namespace xdmgr
             {
                 // This message is logged only when the path is empty or null. A path to a missing
                 // file is skipped without a log entry.
-                string strMsg = "样本的干化学信息（数据库记录的路径：" + strImgPath + ")不存在。";
-                log4.LogError(strMsg);
+                log4.LogError("样本的干化学信息（数据库记录的路径：" + strImgPath + ")不存在。");
 
             }
         }
@@ -1452,8 +1448,8 @@ namespace xdmgr
                 // excluded, and so are the _thumb and _zoom variants.
                 foreach (FileInfo curFile in Files)
                 {
-                    string strPreName2 = curFile.Name.Substring(0, 3);
-                    if (curFile.Extension == ".jpg" && !strPreName2.Contains("bv")
+                    string strPreName = curFile.Name.Substring(0, 3);
+                    if (curFile.Extension == ".jpg" && !strPreName.Contains("bv")
                         && !curFile.FullName.Contains("_thumb") && !curFile.FullName.Contains("_zoom"))
                     {
                         using (Bitmap source = new Bitmap(curFile.FullName))
@@ -1480,8 +1476,7 @@ namespace xdmgr
             }
             else
             {
-                string strMsg = "样本的有形信息（数据库记录的路径：" + strImgDir + ")不存在。";
-                log4.LogError(strMsg);
+                log4.LogError("样本的有形信息（数据库记录的路径：" + strImgDir + ")不存在。");
             }
         }
         //qc
@@ -1491,10 +1486,7 @@ namespace xdmgr
             if (iSampleDBKeyID > 0)
             {
                 //初始化lis数据
-                SampleInfo shinfo = new SampleInfo();
-                string strInstrId = "";
-                shinfo = dbSL.GetSample(iSampleDBKeyID);
-                strInstrId = "SL-1000";
+                SampleInfo shinfo = dbSL.GetSample(iSampleDBKeyID);
 
                 if (shinfo.iSampleDBKey != -1)
                 {
@@ -1503,7 +1495,7 @@ namespace xdmgr
                     
                     try
                     {
-                        sinfo.InstrId = strInstrId;//设备ID
+                        sinfo.InstrId = "SL-1000";//设备ID
                         sinfo.QcSampleNo = shinfo.strSampleId;
 
                         sinfo.QcTime = shinfo.dtDetectionDate;
@@ -1629,7 +1621,7 @@ namespace xdmgr
                     Flag = ""
                 });
 
-                if(iProductNum>0)
+                if(iProductNum > (int)QcProductType.SQL_4)
                 {
                     lstResult.Add(new Result()
                     {
@@ -1692,7 +1684,7 @@ namespace xdmgr
                         ReferenceRange = "",
                         Flag = ""
                     });
-                    if (iProductNum == 2)
+                    if (iProductNum == (int)QcProductType.SQL_10)
                     {
                         lstResult.Add(new Result()
                         {
@@ -1858,85 +1850,85 @@ namespace xdmgr
             };
             //negative
             bool bIsSuc = false;
-            DataSL.QcTargetValueInfo pinfo = dbSL.GetQcTargetValue(ref bIsSuc, qri.iNegativeFunctionalityId);
+            DataSL.QcTargetValueInfo negativeInfo = dbSL.GetQcTargetValue(ref bIsSuc, qri.iNegativeFunctionalityId);
             if (bIsSuc)
             {
                 info. slc_N = new DryItemQcInfo()
                 {
-                    productNum = dicType[(int)pinfo.iProductNum],
-                    H2O2s = pinfo.iH2o2Min.ToString() + "|" +
-                                            pinfo.iH2o2Target.ToString() + "|" + pinfo.iH2o2Max.ToString(),
-                    LEs = pinfo.iLeMin.ToString() + "|" +
-                                            pinfo.iLeTarget.ToString() + "|" + pinfo.iLeMax.ToString(),
-                    GADPs = pinfo.iGadpMin.ToString() + "|" +
-                                            pinfo.iGadpTarget.ToString() + "|" + pinfo.iGadpMax.ToString(),
-                    PIPs = pinfo.iPipMin.ToString() + "|" +
-                                            pinfo.iPipTarget.ToString() + "|" + pinfo.iPipMax.ToString(),
-                    SNAs = pinfo.iSnaMin.ToString() + "|" +
-                                            pinfo.iSnaTarget.ToString() + "|" + pinfo.iSnaMax.ToString(),
-                    NAGs = pinfo.iNagMin.ToString() + "|" +
-                                            pinfo.iNagTarget.ToString() + "|" + pinfo.iNagMax.ToString(),
-                    GUSs = pinfo.iGusMin.ToString() + "|" +
-                                            pinfo.iGusTarget.ToString() + "|" + pinfo.iGusMax.ToString(),
-                    pHs = pinfo.iPhMin.ToString() + "|" +
-                                            pinfo.iPhTarget.ToString() + "|" + pinfo.iPhMax.ToString(),
-                    OXs = pinfo.iOxMin.ToString() + "|" +
-                                            pinfo.iOxTarget.ToString() + "|" + pinfo.iOxMax.ToString(),
-                    LAs = pinfo.iLaMin.ToString() + "|" +
-                                            pinfo.iLaTarget.ToString() + "|" + pinfo.iLaMax.ToString()
+                    productNum = dicType[(int)negativeInfo.iProductNum],
+                    H2O2s = negativeInfo.iH2o2Min.ToString() + "|" +
+                                            negativeInfo.iH2o2Target.ToString() + "|" + negativeInfo.iH2o2Max.ToString(),
+                    LEs = negativeInfo.iLeMin.ToString() + "|" +
+                                            negativeInfo.iLeTarget.ToString() + "|" + negativeInfo.iLeMax.ToString(),
+                    GADPs = negativeInfo.iGadpMin.ToString() + "|" +
+                                            negativeInfo.iGadpTarget.ToString() + "|" + negativeInfo.iGadpMax.ToString(),
+                    PIPs = negativeInfo.iPipMin.ToString() + "|" +
+                                            negativeInfo.iPipTarget.ToString() + "|" + negativeInfo.iPipMax.ToString(),
+                    SNAs = negativeInfo.iSnaMin.ToString() + "|" +
+                                            negativeInfo.iSnaTarget.ToString() + "|" + negativeInfo.iSnaMax.ToString(),
+                    NAGs = negativeInfo.iNagMin.ToString() + "|" +
+                                            negativeInfo.iNagTarget.ToString() + "|" + negativeInfo.iNagMax.ToString(),
+                    GUSs = negativeInfo.iGusMin.ToString() + "|" +
+                                            negativeInfo.iGusTarget.ToString() + "|" + negativeInfo.iGusMax.ToString(),
+                    pHs = negativeInfo.iPhMin.ToString() + "|" +
+                                            negativeInfo.iPhTarget.ToString() + "|" + negativeInfo.iPhMax.ToString(),
+                    OXs = negativeInfo.iOxMin.ToString() + "|" +
+                                            negativeInfo.iOxTarget.ToString() + "|" + negativeInfo.iOxMax.ToString(),
+                    LAs = negativeInfo.iLaMin.ToString() + "|" +
+                                            negativeInfo.iLaTarget.ToString() + "|" + negativeInfo.iLaMax.ToString()
                 };
             }
             //postive
             bIsSuc = false;
-            DataSL.QcTargetValueInfo pinfo2 = dbSL.GetQcTargetValue(ref bIsSuc, qri.iPositiveFunctionalityId);
+            DataSL.QcTargetValueInfo positiveInfo = dbSL.GetQcTargetValue(ref bIsSuc, qri.iPositiveFunctionalityId);
             if (bIsSuc)
             {
                 info.slc_P = new DryItemQcInfo()
                 {
-                    productNum = dicType[(int)pinfo2.iProductNum],
-                    H2O2s = pinfo2.iH2o2Min.ToString() + "|" +
-                                            pinfo2.iH2o2Target.ToString() + "|" + pinfo2.iH2o2Max.ToString(),
-                    LEs = pinfo2.iLeMin.ToString() + "|" +
-                                            pinfo2.iLeTarget.ToString() + "|" + pinfo2.iLeMax.ToString(),
-                    GADPs = pinfo2.iGadpMin.ToString() + "|" +
-                                            pinfo2.iGadpTarget.ToString() + "|" + pinfo2.iGadpMax.ToString(),
-                    PIPs = pinfo2.iPipMin.ToString() + "|" +
-                                            pinfo2.iPipTarget.ToString() + "|" + pinfo2.iPipMax.ToString(),
-                    SNAs = pinfo2.iSnaMin.ToString() + "|" +
-                                            pinfo2.iSnaTarget.ToString() + "|" + pinfo2.iSnaMax.ToString(),
-                    NAGs = pinfo2.iNagMin.ToString() + "|" +
-                                            pinfo2.iNagTarget.ToString() + "|" + pinfo2.iNagMax.ToString(),
-                    GUSs = pinfo2.iGusMin.ToString() + "|" +
-                                            pinfo2.iGusTarget.ToString() + "|" + pinfo2.iGusMax.ToString(),
-                    pHs = pinfo2.iPhMin.ToString() + "|" +
-                                            pinfo2.iPhTarget.ToString() + "|" + pinfo2.iPhMax.ToString(),
-                    OXs = pinfo2.iOxMin.ToString() + "|" +
-                                            pinfo2.iOxTarget.ToString() + "|" + pinfo2.iOxMax.ToString(),
-                    LAs = pinfo2.iLaMin.ToString() + "|" +
-                                            pinfo2.iLaTarget.ToString() + "|" + pinfo2.iLaMax.ToString()
+                    productNum = dicType[(int)positiveInfo.iProductNum],
+                    H2O2s = positiveInfo.iH2o2Min.ToString() + "|" +
+                                            positiveInfo.iH2o2Target.ToString() + "|" + positiveInfo.iH2o2Max.ToString(),
+                    LEs = positiveInfo.iLeMin.ToString() + "|" +
+                                            positiveInfo.iLeTarget.ToString() + "|" + positiveInfo.iLeMax.ToString(),
+                    GADPs = positiveInfo.iGadpMin.ToString() + "|" +
+                                            positiveInfo.iGadpTarget.ToString() + "|" + positiveInfo.iGadpMax.ToString(),
+                    PIPs = positiveInfo.iPipMin.ToString() + "|" +
+                                            positiveInfo.iPipTarget.ToString() + "|" + positiveInfo.iPipMax.ToString(),
+                    SNAs = positiveInfo.iSnaMin.ToString() + "|" +
+                                            positiveInfo.iSnaTarget.ToString() + "|" + positiveInfo.iSnaMax.ToString(),
+                    NAGs = positiveInfo.iNagMin.ToString() + "|" +
+                                            positiveInfo.iNagTarget.ToString() + "|" + positiveInfo.iNagMax.ToString(),
+                    GUSs = positiveInfo.iGusMin.ToString() + "|" +
+                                            positiveInfo.iGusTarget.ToString() + "|" + positiveInfo.iGusMax.ToString(),
+                    pHs = positiveInfo.iPhMin.ToString() + "|" +
+                                            positiveInfo.iPhTarget.ToString() + "|" + positiveInfo.iPhMax.ToString(),
+                    OXs = positiveInfo.iOxMin.ToString() + "|" +
+                                            positiveInfo.iOxTarget.ToString() + "|" + positiveInfo.iOxMax.ToString(),
+                    LAs = positiveInfo.iLaMin.ToString() + "|" +
+                                            positiveInfo.iLaTarget.ToString() + "|" + positiveInfo.iLaMax.ToString()
                 };
             }
             //low
             bIsSuc = false;
-            DataSL.QcTargetValueInfo pinfo3 = dbSL.GetQcTargetValue(ref bIsSuc,qri.iLowMorphologyId);
+            DataSL.QcTargetValueInfo lowInfo = dbSL.GetQcTargetValue(ref bIsSuc,qri.iLowMorphologyId);
             if (bIsSuc)
             {
                 // The morphology levels carry only leukocytes. Decimal values are formatted with
                 // the current culture.
                 info.slc_L = new TangibleItemQcInfo() {
-                    Leukocytes= pinfo3.dLeukocyteMin.ToString() + "|" +
-                                            pinfo3.dLeukocyteTarget.ToString() + "|" + pinfo3.dLeukocyteMax.ToString()
+                    Leukocytes= lowInfo.dLeukocyteMin.ToString() + "|" +
+                                            lowInfo.dLeukocyteTarget.ToString() + "|" + lowInfo.dLeukocyteMax.ToString()
                 };
             }
             //high
             bIsSuc = false;
-            DataSL.QcTargetValueInfo pinfo4 = dbSL.GetQcTargetValue(ref bIsSuc, qri.iHighMorphologyId);
+            DataSL.QcTargetValueInfo highInfo = dbSL.GetQcTargetValue(ref bIsSuc, qri.iHighMorphologyId);
             if (bIsSuc)
             {
                 info.slc_H = new TangibleItemQcInfo()
                 {
-                    Leukocytes = pinfo4.dLeukocyteMin.ToString() + "|" +
-                                            pinfo4.dLeukocyteTarget.ToString() + "|" + pinfo4.dLeukocyteMax.ToString()
+                    Leukocytes = highInfo.dLeukocyteMin.ToString() + "|" +
+                                            highInfo.dLeukocyteTarget.ToString() + "|" + highInfo.dLeukocyteMax.ToString()
                 };
             }
             string strJson = JsonManager.Package(info);
