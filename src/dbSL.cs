@@ -46,10 +46,7 @@ namespace xdmgr
         /// </summary>
         public static uint DataSave(xjson.sl1000.Result result, string strFilePath)
         {
-            // The initial QcSample value is overwritten on the next line, so the sample's own test
-            // type always decides which branches run.
-            xjson.sl1000.DetectionType nTestType = xjson.sl1000.DetectionType.QcSample;
-            nTestType = result.sampleResult.testType;
+            xjson.sl1000.DetectionType nTestType = result.sampleResult.testType;
             //样本数据
             int iSampleDBKey = DataSave_sample(result);
 
@@ -109,7 +106,7 @@ namespace xdmgr
             //有形成分数据
             if (nTestType == xjson.sl1000.DetectionType.NormalSample || nTestType == xjson.sl1000.DetectionType.PlasmaSample)
             {
-                var iTangibleDetectKeyID = DataSave_Tangeble(result, strFilePath, iSampleDBKey);
+                var iTangibleDetectKeyID = DataSave_Tangible(result, strFilePath, iSampleDBKey);
                 if (iTangibleDetectKeyID > 0)
                 {
                     Sldbtabs.SampleinfoOP sampleOp = new Sldbtabs.SampleinfoOP();
@@ -185,15 +182,15 @@ namespace xdmgr
                 // sampleResult. A value of 0 or less leaves the uuid lookup as the only way to
                 // find an existing row.
                 int iSampleKeyID = result.detectionRule.DBKeyID;
-                int iPatienID = 0;
+                int iPatientID = 0;
                 //查找病人Id
-                Publicdbtabs.PatientInfoOP pp = new Publicdbtabs.PatientInfoOP();
+                Publicdbtabs.PatientInfoOP patientOp = new Publicdbtabs.PatientInfoOP();
                 // The patient link is made by barcode. When no patient has this barcode,
                 // patientinfoid stays 0.
-                Publicdbtabs.PatientInfo pinfo = pp.ByBarCode(result.sampleResult.barCode);
+                Publicdbtabs.PatientInfo pinfo = patientOp.ByBarCode(result.sampleResult.barCode);
                 if (pinfo != null)
                 {
-                    iPatienID = pinfo.id;
+                    iPatientID = pinfo.id;
                 }
 
                 Sldbtabs.Sampleinfo sampleInfo = new Sldbtabs.Sampleinfo()
@@ -207,7 +204,7 @@ namespace xdmgr
                     devid = result.sampleResult.devUuid,//检测仪器Id
                     lot = result.sampleResult.lot,
                     state = (short)xconfig.sl.SLSampleState.DETECT_COMPLETE,//检测完成状态
-                    patientinfoid = iPatienID,
+                    patientinfoid = iPatientID,
                     auditdoc = "",
                     detectdoc = "",
                     senddepart = "",
@@ -267,7 +264,7 @@ namespace xdmgr
                         sampleInfo.tangibledbkeyids = extsinfo.tangibledbkeyids;
                         sampleInfo.ruledbkeyids = extsinfo.ruledbkeyids;
                         //更新记录
-                        int iUpdate = Convert.ToInt32(sampleOp.Update((int)extsinfo.id, sampleInfo));
+                        int iUpdate = sampleOp.Update(extsinfo.id, sampleInfo);
                         if (iUpdate != 0)
                         {
                             xlog.log4.LogError("样本号(" + sampleInfo.sampleid + ")更新数据库失败." + sampleOp.GetLastErr(), null);
@@ -505,10 +502,10 @@ namespace xdmgr
         /// After the Chinese description the fifth field is left empty, for example
         /// "*|+|en|cn||-,+-".
         /// </summary>
-        private static string ToTangibleStrings(xconfig.sl.SL1000_CellType iItemType, int iGrade)
+        private static string ToTangibleStrings(xconfig.sl.SL1000_CellType cellType, int iGrade)
         {
             string strRet = "";
-            xdmgr.DataSL.DicTangibleGInfo gradeInfo = xdmgr.dbSL.GetDicTangibleGrade((int)iItemType, iGrade);
+            xdmgr.DataSL.DicTangibleGInfo gradeInfo = xdmgr.dbSL.GetDicTangibleGrade((int)cellType, iGrade);
             if (gradeInfo.iKeyID > 0)
             {
                 strRet = gradeInfo.bIsPositive ? "*" : "";
@@ -533,14 +530,14 @@ namespace xdmgr
             string strReferGrade = "";
             // The reference list comes from the grades of the same cell type, so the last field is
             // filled even when the requested grade is missing.
-            List<xdmgr.DataSL.DicTangibleGInfo> lstDryGrade = xdmgr.dbSL.GetDicTangibleGrades((int)iItemType);
-            if (lstDryGrade != null)
+            List<xdmgr.DataSL.DicTangibleGInfo> lstTangibleGrade = xdmgr.dbSL.GetDicTangibleGrades((int)cellType);
+            if (lstTangibleGrade != null)
             {
-                for (int i = 0; i < lstDryGrade.Count; i++)
+                for (int i = 0; i < lstTangibleGrade.Count; i++)
                 {
-                    if (lstDryGrade[i].bIsRefer)
+                    if (lstTangibleGrade[i].bIsRefer)
                     {
-                        strReferGrade += lstDryGrade[i].strSymbolUnit;
+                        strReferGrade += lstTangibleGrade[i].strSymbolUnit;
                         strReferGrade += ",";
                     }
                 }
@@ -556,10 +553,10 @@ namespace xdmgr
         /// <summary>
         /// 有形成分数据
         /// </summary>
-        private static int DataSave_Tangeble(xjson.sl1000.Result result, string strFilePath, int sampleDBKeyID)
+        private static int DataSave_Tangible(xjson.sl1000.Result result, string strFilePath, int sampleDBKeyID)
         {
             int iRet = 0;
-            Sldbtabs.TangibleinfoOP tangible = new Sldbtabs.TangibleinfoOP();
+            Sldbtabs.TangibleinfoOP tangibleOp = new Sldbtabs.TangibleinfoOP();
             if (result.lisTangibleValueResult != null)
             {
                 if (result.lisTangibleValueResult.Count > 0)
@@ -968,15 +965,15 @@ namespace xdmgr
 
                     try
                     {
-                        iRet = tangible.Insert(tangibleInfo);
+                        iRet = tangibleOp.Insert(tangibleInfo);
                         if (iRet <= 0)
                         {
-                            xlog.log4.LogError("插入有形信息数据库时失败." + tangible.GetLastErr(), null);
+                            xlog.log4.LogError("插入有形信息数据库时失败." + tangibleOp.GetLastErr(), null);
                         }
                     }
                     catch (Exception e)
                     {
-                        xlog.log4.LogError("更新/插入有形成分信息数据库时捕捉到异常." + tangible.GetLastErr() + e.Message, null);
+                        xlog.log4.LogError("更新/插入有形成分信息数据库时捕捉到异常." + tangibleOp.GetLastErr() + e.Message, null);
                     }
                 }
             }
@@ -998,52 +995,52 @@ namespace xdmgr
                     if (item.itemName.Trim().ToLower() == "ph")
                     {
                         bvInfo.ph = item.result_sys;
-                        bvInfo.phstate = ((int)item.control);
+                        bvInfo.phstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "le")
                     {
                         bvInfo.le = item.result_sys;
-                        bvInfo.lestate = ((int)item.control);
+                        bvInfo.lestate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "h2o2")
                     {
                         bvInfo.h2o2 = item.result_sys;
-                        bvInfo.h2o2state = ((int)item.control);
+                        bvInfo.h2o2state = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "sna")
                     {
                         bvInfo.sna = item.result_sys;
-                        bvInfo.snastate = ((int)item.control);
+                        bvInfo.snastate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "gus")
                     {
                         bvInfo.gus = item.result_sys;
-                        bvInfo.gusstate = ((int)item.control);
+                        bvInfo.gusstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "nag")
                     {
                         bvInfo.nag = item.result_sys;
-                        bvInfo.nagstate = ((int)item.control);
+                        bvInfo.nagstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "pip")
                     {
                         bvInfo.pip = item.result_sys;
-                        bvInfo.pipstate = ((int)item.control);
+                        bvInfo.pipstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "gadp")
                     {
                         bvInfo.gadp = item.result_sys;
-                        bvInfo.gadpstate = ((int)item.control);
+                        bvInfo.gadpstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "ox")
                     {
                         bvInfo.ox = item.result_sys;
-                        bvInfo.oxstate = ((int)item.control);
+                        bvInfo.oxstate = item.control;
                     }
                     else if (item.itemName.Trim().ToLower() == "la")
                     {
                         bvInfo.la = item.result_sys;
-                        bvInfo.lastate = ((int)item.control);
+                        bvInfo.lastate = item.control;
                     }
                 }
                 iRet = bvOP.Insert(bvInfo);
@@ -1059,18 +1056,18 @@ namespace xdmgr
             int iRet = 0;
             if (result.lisTangibleValueResult != null && result.lisTangibleValueResult.Count > 0)
             {
-                Sldbtabs.QctangibleinfoOP bvOP = new Sldbtabs.QctangibleinfoOP();
-                Sldbtabs.Qctangibleinfo bvInfo = new Sldbtabs.Qctangibleinfo();
+                Sldbtabs.QctangibleinfoOP qcTangibleOp = new Sldbtabs.QctangibleinfoOP();
+                Sldbtabs.Qctangibleinfo qcTangibleInfo = new Sldbtabs.Qctangibleinfo();
                 foreach (var item in result.lisTangibleValueResult)
                 {
                     if (item.cellType == xconfig.sl.SL1000_CellType.LEUK)
                     {
                         // The count is stored as text.
-                        bvInfo.leukocyte = item.statistical.ToString();
-                        bvInfo.leukocytestate = ((int)item.control);
+                        qcTangibleInfo.leukocyte = item.statistical.ToString();
+                        qcTangibleInfo.leukocytestate = item.control;
                     }
                 }
-                iRet = bvOP.Insert(bvInfo);
+                iRet = qcTangibleOp.Insert(qcTangibleInfo);
             }
             return iRet;
         }
@@ -1131,7 +1128,6 @@ namespace xdmgr
         public static bool DeleteSample(int sampleDBKeyID)
         {
             Sldbtabs.SampleinfoOP sampleOp = new Sldbtabs.SampleinfoOP();
-            var oldSinfo = sampleOp.ByIdentification(sampleDBKeyID);
             if (sampleOp.Delete(sampleDBKeyID) != 0)
             {
                 xlog.log4.LogError("样本删除失败：" + sampleDBKeyID + " . " + sampleOp.GetLastErr(), null);
@@ -1243,8 +1239,7 @@ namespace xdmgr
             {
                 // Auditing sets the state to 3. Removing the audit resets the state to 0, whatever
                 // state the sample had before.
-                var nIsAollowSamAudit = isAudit ? 1:0;
-                tempinfo.isaudit = (short)(nIsAollowSamAudit);
+                tempinfo.isaudit = (short)(isAudit ? 1 : 0);
                 tempinfo.state = (short)(tempinfo.isaudit == 1 ? 3 : 0);
                 int iRet = sampleOp.Update(keyID, tempinfo);
                 if (iRet != 0)
@@ -1335,24 +1330,24 @@ namespace xdmgr
         /// <param name="endTime">检测结束时间</param>
         public static List<DataComm.SampleInfo> GetSamples(DateTime startTime, DateTime endTime, string likeSampleID, string likeBarcode, string strAudit, string strTran = "0,1", string strTestType = "0,1,2")
         {
-            List<DataComm.SampleInfo> ppList = null;
+            List<DataComm.SampleInfo> lstSamples = null;
 
             Sldbtabs.SampleinfoOP samOp = new Sldbtabs.SampleinfoOP();
 
             List<Sldbtabs.Sampleinfo> sampleList = samOp.ByMultipleConditions(startTime, endTime, likeSampleID, likeBarcode, strAudit, strTran, strTestType);
             if (sampleList != null)
             {
-                ppList = new List<DataComm.SampleInfo>();
+                lstSamples = new List<DataComm.SampleInfo>();
                 for (int i = 0; i < sampleList.Count; i++)
                 {
-                    ppList.Add(ToDataCommStruct(sampleList[i]));
+                    lstSamples.Add(ToDataCommStruct(sampleList[i]));
                 }
             }
             else
             {
                 xlog.log4.LogError(samOp.GetLastErr(), null);
             }
-            return ppList;
+            return lstSamples;
         }
 
 
@@ -1361,20 +1356,20 @@ namespace xdmgr
         /// </summary>
         public static List<DataComm.SampleInfo> GetSamples(DateTime startTime, DateTime endTime, string strRetestState)
         {
-            List<DataComm.SampleInfo> ppList = null;
+            List<DataComm.SampleInfo> lstSamples = null;
 
             Sldbtabs.SampleinfoOP samOp = new Sldbtabs.SampleinfoOP();
 
             List<Sldbtabs.Sampleinfo> sampleList = samOp.ByMultipleConditions(startTime, endTime, strRetestState);
             if (sampleList != null)
             {
-                ppList = new List<DataComm.SampleInfo>();
+                lstSamples = new List<DataComm.SampleInfo>();
                 for (int i = 0; i < sampleList.Count; i++)
                 {
-                    ppList.Add(ToDataCommStruct(sampleList[i]));
+                    lstSamples.Add(ToDataCommStruct(sampleList[i]));
                 }
             }
-            return ppList;
+            return lstSamples;
         }
 
         /// <summary>
@@ -1420,58 +1415,58 @@ namespace xdmgr
         /// </summary>
         public static List<DataComm.SampleInfo> GetQcSamples(string devId, DateTime startTime, DateTime endTime, string testType, string lot)
         {
-            List<DataComm.SampleInfo> ppList = null;
+            List<DataComm.SampleInfo> lstSamples = null;
             Sldbtabs.SampleinfoOP samOp = new Sldbtabs.SampleinfoOP();
             List<Sldbtabs.Sampleinfo> sampleList = samOp.ByQcConditions(devId, startTime, endTime, testType, lot);
             if (sampleList != null)
             {
-                ppList = new List<DataComm.SampleInfo>();
+                lstSamples = new List<DataComm.SampleInfo>();
                 for (int i = 0; i < sampleList.Count; i++)
                 {
-                    ppList.Add(ToDataCommStruct(sampleList[i]));
+                    lstSamples.Add(ToDataCommStruct(sampleList[i]));
                 }
             }
-            return ppList;
+            return lstSamples;
         }
         /// <summary>
         /// 获取质控样本
         /// </summary>
         public static List<DataComm.SampleInfo> GetQcSamples(DateTime startTime, DateTime endTime, int testType, string lot)
         {
-            List<DataComm.SampleInfo> ppList = null;
+            List<DataComm.SampleInfo> lstSamples = null;
 
             Sldbtabs.SampleinfoOP samOp = new Sldbtabs.SampleinfoOP();
 
             List<Sldbtabs.Sampleinfo> sampleList = samOp.ByQcConditions(startTime, endTime, testType, lot);
             if (sampleList != null)
             {
-                ppList = new List<DataComm.SampleInfo>();
+                lstSamples = new List<DataComm.SampleInfo>();
                 for (int i = 0; i < sampleList.Count; i++)
                 {
-                    ppList.Add(ToDataCommStruct(sampleList[i]));
+                    lstSamples.Add(ToDataCommStruct(sampleList[i]));
                 }
             }
-            return ppList;
+            return lstSamples;
         }
         /// <summary>
         /// 获取所有质控样品
         /// </summary>
         public static List<DataComm.SampleInfo> GetQcSamples(string lot)
         {
-            List<DataComm.SampleInfo> ppList = null;
+            List<DataComm.SampleInfo> lstSamples = null;
 
             Sldbtabs.SampleinfoOP samOp = new Sldbtabs.SampleinfoOP();
 
             List<Sldbtabs.Sampleinfo> sampleList = samOp.ByLot(lot);
             if (sampleList != null)
             {
-                ppList = new List<DataComm.SampleInfo>();
+                lstSamples = new List<DataComm.SampleInfo>();
                 for (int i = 0; i < sampleList.Count; i++)
                 {
-                    ppList.Add(ToDataCommStruct(sampleList[i]));
+                    lstSamples.Add(ToDataCommStruct(sampleList[i]));
                 }
             }
-            return ppList;
+            return lstSamples;
         }
 
         /// <summary>
@@ -2082,8 +2077,8 @@ namespace xdmgr
             DataComm.PatientInfo info = new DataComm.PatientInfo();
             // iPatientDBKey of -1 marks a missing patient.
             info.iPatientDBKey = -1;
-            Publicdbtabs.PatientInfoOP bvOp = new Publicdbtabs.PatientInfoOP();
-            Publicdbtabs.PatientInfo objInfo = bvOp.ByIdentification(iPatientDBKey);
+            Publicdbtabs.PatientInfoOP patientOp = new Publicdbtabs.PatientInfoOP();
+            Publicdbtabs.PatientInfo objInfo = patientOp.ByIdentification(iPatientDBKey);
             if (objInfo != null)
             {
                 info.iPatientDBKey = objInfo.id;
@@ -2106,7 +2101,7 @@ namespace xdmgr
         /// </summary>
         public static int InsertPatient(DataSL.PatientInfo info)
         {
-            Publicdbtabs.PatientInfoOP bvOp = new Publicdbtabs.PatientInfoOP();
+            Publicdbtabs.PatientInfoOP patientOp = new Publicdbtabs.PatientInfoOP();
             // The caller's id is passed to Insert along with the other fields.
             Publicdbtabs.PatientInfo objInfo = new Publicdbtabs.PatientInfo
             {
@@ -2123,7 +2118,7 @@ namespace xdmgr
                 name = info.strName,
                 source = info.source
             };
-            int iRet = bvOp.Insert(objInfo);
+            int iRet = patientOp.Insert(objInfo);
 
             if (iRet <= 0)
             {
@@ -2137,8 +2132,8 @@ namespace xdmgr
         /// </summary>
         public static void UpdatePatient(int dBKeyID, DataSL.PatientInfo info)
         {
-            Publicdbtabs.PatientInfoOP bvOp = new Publicdbtabs.PatientInfoOP();
-            Publicdbtabs.PatientInfo objInfo = bvOp.ByIdentification(dBKeyID);
+            Publicdbtabs.PatientInfoOP patientOp = new Publicdbtabs.PatientInfoOP();
+            Publicdbtabs.PatientInfo objInfo = patientOp.ByIdentification(dBKeyID);
             objInfo.sex = info.iSex;
             objInfo.remark = info.strRemark;
             objInfo.age = info.iAge;
@@ -2150,7 +2145,7 @@ namespace xdmgr
             objInfo.modifydate = info.dtModifydate;
             objInfo.name = info.strName;
             objInfo.source = info.source;
-            int iRet = bvOp.Update(dBKeyID, objInfo);
+            int iRet = patientOp.Update(dBKeyID, objInfo);
 
             if (iRet != 0)
             {
@@ -2165,7 +2160,7 @@ namespace xdmgr
         {
             int iRet = 0;
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            Sldbtabs.DicTangibleGradeInfo a = new Sldbtabs.DicTangibleGradeInfo
+            Sldbtabs.DicTangibleGradeInfo row = new Sldbtabs.DicTangibleGradeInfo
             {
                 symbolunit = info.strSymbolUnit,
                 grade = (short)info.iGrade,
@@ -2179,7 +2174,7 @@ namespace xdmgr
                 describe_cn = info.strDescribe_cn,
                 describe_en = info.strDescribe_en,
             };
-            iRet = op.Insert(a);
+            iRet = op.Insert(row);
             if (iRet <= 0)
             {
                 xlog.log4.LogError("有形分档表插入失败。" + op.GetLastErr(), null);
@@ -2193,25 +2188,25 @@ namespace xdmgr
         public static DataSL.DicTangibleGInfo GetDicTangibleGrade(int iKeyID)
         {
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            Sldbtabs.DicTangibleGradeInfo a = op.ByIdentification(iKeyID);
+            Sldbtabs.DicTangibleGradeInfo row = op.ByIdentification(iKeyID);
             DataSL.DicTangibleGInfo tmp = new DataSL.DicTangibleGInfo(0);
             // iKeyID of -1 marks a missing grade. ToBvStrings and ToTangibleStrings test for a
             // value greater than 0.
             tmp.iKeyID = -1;
-            if (a != null)
+            if (row != null)
             {
-                tmp.iKeyID = a.id;
-                tmp.bIsErr = (a.iserr == 0 ? false : true);
-                tmp.bIsPositive = (a.ispositive == 0 ? false : true);
-                tmp.bIsRefer = (a.isrefer == 0 ? false : true);
-                tmp.strHP = a.hp;
-                tmp.strKen = a.ken;
-                tmp.strSymbolUnit = a.symbolunit;
-                tmp.iGrade = a.grade;
-                tmp.strItemName = a.itemname;
-                tmp.iItemType = a.itemtype;
-                tmp.strDescribe_en = a.describe_en;
-                tmp.strDescribe_cn = a.describe_cn;
+                tmp.iKeyID = row.id;
+                tmp.bIsErr = (row.iserr == 0 ? false : true);
+                tmp.bIsPositive = (row.ispositive == 0 ? false : true);
+                tmp.bIsRefer = (row.isrefer == 0 ? false : true);
+                tmp.strHP = row.hp;
+                tmp.strKen = row.ken;
+                tmp.strSymbolUnit = row.symbolunit;
+                tmp.iGrade = row.grade;
+                tmp.strItemName = row.itemname;
+                tmp.iItemType = row.itemtype;
+                tmp.strDescribe_en = row.describe_en;
+                tmp.strDescribe_cn = row.describe_cn;
             }
             return tmp;
         }
@@ -2222,25 +2217,25 @@ namespace xdmgr
         public static DataSL.DicTangibleGInfo GetDicTangibleGrade(int iItemType, int iGrad)
         {
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            // Lookup is by cell-type number and grade. These are the values DataSave_Tangeble
+            // Lookup is by cell-type number and grade. These are the values DataSave_Tangible
             // passes through ToTangibleStrings.
-            Sldbtabs.DicTangibleGradeInfo a = op.ByItemTypeGrad(iItemType, iGrad);
+            Sldbtabs.DicTangibleGradeInfo row = op.ByItemTypeGrad(iItemType, iGrad);
             DataSL.DicTangibleGInfo tmp = new DataSL.DicTangibleGInfo(0);
             tmp.iKeyID = -1;
-            if (a != null)
+            if (row != null)
             {
-                tmp.iKeyID = a.id;
-                tmp.bIsErr = (a.iserr == 0 ? false : true);
-                tmp.bIsPositive = (a.ispositive == 0 ? false : true);
-                tmp.bIsRefer = (a.isrefer == 0 ? false : true);
-                tmp.strHP = a.hp;
-                tmp.strKen = a.ken;
-                tmp.strSymbolUnit = a.symbolunit;
-                tmp.iGrade = a.grade;
-                tmp.strItemName = a.itemname;
-                tmp.iItemType = a.itemtype;
-                tmp.strDescribe_en = a.describe_en;
-                tmp.strDescribe_cn = a.describe_cn;
+                tmp.iKeyID = row.id;
+                tmp.bIsErr = (row.iserr == 0 ? false : true);
+                tmp.bIsPositive = (row.ispositive == 0 ? false : true);
+                tmp.bIsRefer = (row.isrefer == 0 ? false : true);
+                tmp.strHP = row.hp;
+                tmp.strKen = row.ken;
+                tmp.strSymbolUnit = row.symbolunit;
+                tmp.iGrade = row.grade;
+                tmp.strItemName = row.itemname;
+                tmp.iItemType = row.itemtype;
+                tmp.strDescribe_en = row.describe_en;
+                tmp.strDescribe_cn = row.describe_cn;
             }
             return tmp;
         }
@@ -2253,24 +2248,24 @@ namespace xdmgr
             // This always returns a list, which is empty when the query returns null.
             List<DataSL.DicTangibleGInfo> tmpList = new List<DataSL.DicTangibleGInfo>();
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            List<Sldbtabs.DicTangibleGradeInfo> a = op.ByItemType(iItemType);
-            if (a != null)
+            List<Sldbtabs.DicTangibleGradeInfo> rows = op.ByItemType(iItemType);
+            if (rows != null)
             {
-                for (int i = 0; i < a.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
                     DataSL.DicTangibleGInfo tmp = new DataSL.DicTangibleGInfo(0);
-                    tmp.iKeyID = a[i].id;
-                    tmp.bIsErr = (a[i].iserr == 0 ? false : true);
-                    tmp.bIsPositive = (a[i].ispositive == 0 ? false : true);
-                    tmp.bIsRefer = (a[i].isrefer == 0 ? false : true);
-                    tmp.strHP = a[i].hp;
-                    tmp.strKen = a[i].ken;
-                    tmp.strSymbolUnit = a[i].symbolunit;
-                    tmp.iGrade = a[i].grade;
-                    tmp.strItemName = a[i].itemname;
-                    tmp.iItemType = a[i].itemtype;
-                    tmp.strDescribe_en = a[i].describe_en;
-                    tmp.strDescribe_cn = a[i].describe_cn;
+                    tmp.iKeyID = rows[i].id;
+                    tmp.bIsErr = (rows[i].iserr == 0 ? false : true);
+                    tmp.bIsPositive = (rows[i].ispositive == 0 ? false : true);
+                    tmp.bIsRefer = (rows[i].isrefer == 0 ? false : true);
+                    tmp.strHP = rows[i].hp;
+                    tmp.strKen = rows[i].ken;
+                    tmp.strSymbolUnit = rows[i].symbolunit;
+                    tmp.iGrade = rows[i].grade;
+                    tmp.strItemName = rows[i].itemname;
+                    tmp.iItemType = rows[i].itemtype;
+                    tmp.strDescribe_en = rows[i].describe_en;
+                    tmp.strDescribe_cn = rows[i].describe_cn;
                     tmpList.Add(tmp);
                 }
             }
@@ -2283,19 +2278,19 @@ namespace xdmgr
         public static bool UpdateDicTangibleGrade(int iKeyID, DataSL.DicTangibleGInfo info)
         {
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            Sldbtabs.DicTangibleGradeInfo a = op.ByIdentification(iKeyID);
-            a.symbolunit = info.strSymbolUnit;
-            a.grade = (short)info.iGrade;
-            a.hp = info.strHP;
-            a.ken = info.strKen;
-            a.iserr = (short)(info.bIsErr ? 1 : 0);
-            a.ispositive = (short)(info.bIsPositive ? 1 : 0);
-            a.isrefer = (short)(info.bIsRefer ? 1 : 0);
-            a.itemname = info.strItemName;
-            a.itemtype = info.iItemType;
-            a.describe_cn = info.strDescribe_cn;
-            a.describe_en = info.strDescribe_en;
-            int iRet = op.Update(iKeyID, a);
+            Sldbtabs.DicTangibleGradeInfo row = op.ByIdentification(iKeyID);
+            row.symbolunit = info.strSymbolUnit;
+            row.grade = (short)info.iGrade;
+            row.hp = info.strHP;
+            row.ken = info.strKen;
+            row.iserr = (short)(info.bIsErr ? 1 : 0);
+            row.ispositive = (short)(info.bIsPositive ? 1 : 0);
+            row.isrefer = (short)(info.bIsRefer ? 1 : 0);
+            row.itemname = info.strItemName;
+            row.itemtype = info.iItemType;
+            row.describe_cn = info.strDescribe_cn;
+            row.describe_en = info.strDescribe_en;
+            int iRet = op.Update(iKeyID, row);
             if (iRet != 0)
             {
                 xlog.log4.LogError("有形分档表更新失败。" + op.GetLastErr(), null);
@@ -2311,8 +2306,8 @@ namespace xdmgr
         {
             bool ret = false;
             Sldbtabs.DicTangibleGradeInfoOP op = new Sldbtabs.DicTangibleGradeInfoOP();
-            Sldbtabs.DicTangibleGradeInfo a = op.ByIdentification(iKeyId);
-            if (a != null)
+            Sldbtabs.DicTangibleGradeInfo row = op.ByIdentification(iKeyId);
+            if (row != null)
             {
                 if (op.Delete(iKeyId) == 0)
                 {
@@ -2329,7 +2324,7 @@ namespace xdmgr
         {
             int iRet = 0;
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            Sldbtabs.DicDryGradeInfo a = new Sldbtabs.DicDryGradeInfo
+            Sldbtabs.DicDryGradeInfo row = new Sldbtabs.DicDryGradeInfo
             {
                 symbolunit = info.strSymbolUnit,
                 grade = (short)info.iGrade,
@@ -2343,7 +2338,7 @@ namespace xdmgr
                 describe_cn = info.strDescribe_cn,
                 describe_en = info.strDescribe_en,
             };
-            iRet = op.Insert(a);
+            iRet = op.Insert(row);
             if (iRet <= 0)
             {
                 xlog.log4.LogError("干化学分档表插入失败。" + op.GetLastErr(), null);
@@ -2357,23 +2352,23 @@ namespace xdmgr
         public static DataSL.DicDryGInfo GetDicDryGrade(int iKeyID)
         {
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            Sldbtabs.DicDryGradeInfo a = op.ByIdentification(iKeyID);
+            Sldbtabs.DicDryGradeInfo row = op.ByIdentification(iKeyID);
             DataSL.DicDryGInfo tmp = new DataSL.DicDryGInfo(0);
             tmp.iKeyID = -1;
-            if (a != null)
+            if (row != null)
             {
-                tmp.iKeyID = a.id;
-                tmp.bIsErr = (a.iserr == 0 ? false : true);
-                tmp.bIsPositive = (a.ispositive == 0 ? false : true);
-                tmp.bIsRefer = (a.isrefer == 0 ? false : true);
-                tmp.strReflect = a.reflect;
-                tmp.strConventionalUnit = a.conventionalunit;
-                tmp.strSymbolUnit = a.symbolunit;
-                tmp.iGrade = a.grade;
-                tmp.strItemName = a.itemname;
-                tmp.iItemType = a.itemtype;
-                tmp.strDescribe_en = a.describe_en;
-                tmp.strDescribe_cn = a.describe_cn;
+                tmp.iKeyID = row.id;
+                tmp.bIsErr = (row.iserr == 0 ? false : true);
+                tmp.bIsPositive = (row.ispositive == 0 ? false : true);
+                tmp.bIsRefer = (row.isrefer == 0 ? false : true);
+                tmp.strReflect = row.reflect;
+                tmp.strConventionalUnit = row.conventionalunit;
+                tmp.strSymbolUnit = row.symbolunit;
+                tmp.iGrade = row.grade;
+                tmp.strItemName = row.itemname;
+                tmp.iItemType = row.itemtype;
+                tmp.strDescribe_en = row.describe_en;
+                tmp.strDescribe_cn = row.describe_cn;
             }
             return tmp;
         }
@@ -2385,23 +2380,23 @@ namespace xdmgr
         {
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
             // Lookup is by exact item name, such as "pH" or "LE", and grade.
-            Sldbtabs.DicDryGradeInfo a = op.ByItemNameGrad(strItemName, iGrad);
+            Sldbtabs.DicDryGradeInfo row = op.ByItemNameGrad(strItemName, iGrad);
             DataSL.DicDryGInfo tmp = new DataSL.DicDryGInfo(0);
             tmp.iKeyID = -1;
-            if (a != null)
+            if (row != null)
             {
-                tmp.iKeyID = a.id;
-                tmp.bIsErr = (a.iserr == 0 ? false : true);
-                tmp.bIsPositive = (a.ispositive == 0 ? false : true);
-                tmp.bIsRefer = (a.isrefer == 0 ? false : true);
-                tmp.strReflect = a.reflect;
-                tmp.strConventionalUnit = a.conventionalunit;
-                tmp.strSymbolUnit = a.symbolunit;
-                tmp.iGrade = a.grade;
-                tmp.strItemName = a.itemname;
-                tmp.iItemType = a.itemtype;
-                tmp.strDescribe_en = a.describe_en;
-                tmp.strDescribe_cn = a.describe_cn;
+                tmp.iKeyID = row.id;
+                tmp.bIsErr = (row.iserr == 0 ? false : true);
+                tmp.bIsPositive = (row.ispositive == 0 ? false : true);
+                tmp.bIsRefer = (row.isrefer == 0 ? false : true);
+                tmp.strReflect = row.reflect;
+                tmp.strConventionalUnit = row.conventionalunit;
+                tmp.strSymbolUnit = row.symbolunit;
+                tmp.iGrade = row.grade;
+                tmp.strItemName = row.itemname;
+                tmp.iItemType = row.itemtype;
+                tmp.strDescribe_en = row.describe_en;
+                tmp.strDescribe_cn = row.describe_cn;
             }
             return tmp;
         }
@@ -2413,24 +2408,24 @@ namespace xdmgr
         {
             List<DataSL.DicDryGInfo> tmpList = new List<DataSL.DicDryGInfo>();
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            List<Sldbtabs.DicDryGradeInfo> a = op.ByItemName(strItemName);
-            if (a != null)
+            List<Sldbtabs.DicDryGradeInfo> rows = op.ByItemName(strItemName);
+            if (rows != null)
             {
-                for (int i = 0; i < a.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
                     DataSL.DicDryGInfo tmp = new DataSL.DicDryGInfo(0);
-                    tmp.iKeyID = a[i].id;
-                    tmp.bIsErr = (a[i].iserr == 0 ? false : true);
-                    tmp.bIsPositive = (a[i].ispositive == 0 ? false : true);
-                    tmp.bIsRefer = (a[i].isrefer == 0 ? false : true);
-                    tmp.strReflect = a[i].reflect;
-                    tmp.strConventionalUnit = a[i].conventionalunit;
-                    tmp.strSymbolUnit = a[i].symbolunit;
-                    tmp.iGrade = a[i].grade;
-                    tmp.strItemName = a[i].itemname;
-                    tmp.iItemType = a[i].itemtype;
-                    tmp.strDescribe_en = a[i].describe_en;
-                    tmp.strDescribe_cn = a[i].describe_cn;
+                    tmp.iKeyID = rows[i].id;
+                    tmp.bIsErr = (rows[i].iserr == 0 ? false : true);
+                    tmp.bIsPositive = (rows[i].ispositive == 0 ? false : true);
+                    tmp.bIsRefer = (rows[i].isrefer == 0 ? false : true);
+                    tmp.strReflect = rows[i].reflect;
+                    tmp.strConventionalUnit = rows[i].conventionalunit;
+                    tmp.strSymbolUnit = rows[i].symbolunit;
+                    tmp.iGrade = rows[i].grade;
+                    tmp.strItemName = rows[i].itemname;
+                    tmp.iItemType = rows[i].itemtype;
+                    tmp.strDescribe_en = rows[i].describe_en;
+                    tmp.strDescribe_cn = rows[i].describe_cn;
                     tmpList.Add(tmp);
                 }
             }
@@ -2444,24 +2439,24 @@ namespace xdmgr
         {
             List<DataSL.DicDryGInfo> tmpList = new List<DataSL.DicDryGInfo>();
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            List<Sldbtabs.DicDryGradeInfo> a = op.ByItemType(iItemType);
-            if (a != null)
+            List<Sldbtabs.DicDryGradeInfo> rows = op.ByItemType(iItemType);
+            if (rows != null)
             {
-                for (int i = 0; i < a.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
                     DataSL.DicDryGInfo tmp = new DataSL.DicDryGInfo(0);
-                    tmp.iKeyID = a[i].id;
-                    tmp.bIsErr = (a[i].iserr == 0 ? false : true);
-                    tmp.bIsPositive = (a[i].ispositive == 0 ? false : true);
-                    tmp.bIsRefer = (a[i].isrefer == 0 ? false : true);
-                    tmp.strReflect = a[i].reflect;
-                    tmp.strConventionalUnit = a[i].conventionalunit;
-                    tmp.strSymbolUnit = a[i].symbolunit;
-                    tmp.iGrade = a[i].grade;
-                    tmp.strItemName = a[i].itemname;
-                    tmp.iItemType = a[i].itemtype;
-                    tmp.strDescribe_en = a[i].describe_en;
-                    tmp.strDescribe_cn = a[i].describe_cn;
+                    tmp.iKeyID = rows[i].id;
+                    tmp.bIsErr = (rows[i].iserr == 0 ? false : true);
+                    tmp.bIsPositive = (rows[i].ispositive == 0 ? false : true);
+                    tmp.bIsRefer = (rows[i].isrefer == 0 ? false : true);
+                    tmp.strReflect = rows[i].reflect;
+                    tmp.strConventionalUnit = rows[i].conventionalunit;
+                    tmp.strSymbolUnit = rows[i].symbolunit;
+                    tmp.iGrade = rows[i].grade;
+                    tmp.strItemName = rows[i].itemname;
+                    tmp.iItemType = rows[i].itemtype;
+                    tmp.strDescribe_en = rows[i].describe_en;
+                    tmp.strDescribe_cn = rows[i].describe_cn;
                     tmpList.Add(tmp);
                 }
             }
@@ -2474,19 +2469,19 @@ namespace xdmgr
         public static bool UpdateDicDryGrade(int iKeyID, DataSL.DicDryGInfo info)
         {
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            Sldbtabs.DicDryGradeInfo a = op.ByIdentification(iKeyID);
-            a.symbolunit = info.strSymbolUnit;
-            a.grade = (short)info.iGrade;
-            a.reflect = info.strReflect;
-            a.conventionalunit = info.strConventionalUnit;
-            a.iserr = (short)(info.bIsErr ? 1 : 0);
-            a.ispositive = (short)(info.bIsPositive ? 1 : 0);
-            a.isrefer = (short)(info.bIsRefer ? 1 : 0);
-            a.itemname = info.strItemName;
-            a.itemtype = info.iItemType;
-            a.describe_cn = info.strDescribe_cn;
-            a.describe_en = info.strDescribe_en;
-            int iRet = op.Update(iKeyID, a);
+            Sldbtabs.DicDryGradeInfo row = op.ByIdentification(iKeyID);
+            row.symbolunit = info.strSymbolUnit;
+            row.grade = (short)info.iGrade;
+            row.reflect = info.strReflect;
+            row.conventionalunit = info.strConventionalUnit;
+            row.iserr = (short)(info.bIsErr ? 1 : 0);
+            row.ispositive = (short)(info.bIsPositive ? 1 : 0);
+            row.isrefer = (short)(info.bIsRefer ? 1 : 0);
+            row.itemname = info.strItemName;
+            row.itemtype = info.iItemType;
+            row.describe_cn = info.strDescribe_cn;
+            row.describe_en = info.strDescribe_en;
+            int iRet = op.Update(iKeyID, row);
             if (iRet != 0)
             {
                 xlog.log4.LogError("干化学分档表更新失败。" + op.GetLastErr(), null);
@@ -2499,8 +2494,8 @@ namespace xdmgr
         {
             bool ret = false;
             Sldbtabs.DicDryGradeInfoOP op = new Sldbtabs.DicDryGradeInfoOP();
-            Sldbtabs.DicDryGradeInfo a = op.ByIdentification(iKeyId);
-            if (a != null)
+            Sldbtabs.DicDryGradeInfo row = op.ByIdentification(iKeyId);
+            if (row != null)
             {
                 if (op.Delete(iKeyId) == 0)
                 {
@@ -2516,14 +2511,14 @@ namespace xdmgr
         public static DataSL.GradeVInfo GetDryGradeVersion()
         {
             Sldbtabs.GradeVersionInfoOP gradeOp = new Sldbtabs.GradeVersionInfoOP();
-            Sldbtabs.GradeVersionInfo a = gradeOp.GetDryGradeVersion();
+            Sldbtabs.GradeVersionInfo row = gradeOp.GetDryGradeVersion();
             DataSL.GradeVInfo versionInfo = new DataSL.GradeVInfo(0);
-            if (a != null)
+            if (row != null)
             {
-                versionInfo.iKeyId = a.id;
-                versionInfo.modifyDate = a.modifydate;
-                versionInfo.strGradeType = a.gradetype;
-                versionInfo.strVersions = a.versions;
+                versionInfo.iKeyId = row.id;
+                versionInfo.modifyDate = row.modifydate;
+                versionInfo.strGradeType = row.gradetype;
+                versionInfo.strVersions = row.versions;
             }
             else
             {
@@ -2541,14 +2536,14 @@ namespace xdmgr
         public static DataSL.GradeVInfo GetTangibleGradeVersion()
         {
             Sldbtabs.GradeVersionInfoOP gradeOp = new Sldbtabs.GradeVersionInfoOP();
-            Sldbtabs.GradeVersionInfo a = gradeOp.GetTangibleGradeVersion();
+            Sldbtabs.GradeVersionInfo row = gradeOp.GetTangibleGradeVersion();
             DataSL.GradeVInfo versionInfo = new DataSL.GradeVInfo(0);
-            if (a != null)
+            if (row != null)
             {
-                versionInfo.iKeyId = a.id;
-                versionInfo.modifyDate = a.modifydate;
-                versionInfo.strGradeType = a.gradetype;
-                versionInfo.strVersions = a.versions;
+                versionInfo.iKeyId = row.id;
+                versionInfo.modifyDate = row.modifydate;
+                versionInfo.strGradeType = row.gradetype;
+                versionInfo.strVersions = row.versions;
             }
             else
             {
@@ -2611,23 +2606,23 @@ namespace xdmgr
         {
             int iRet = 0;
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            Sldbtabs.DicBvDiagnoseInfo a = new Sldbtabs.DicBvDiagnoseInfo();
+            Sldbtabs.DicBvDiagnoseInfo row = new Sldbtabs.DicBvDiagnoseInfo();
 
             // Each allowed-value list is stored comma-joined. For example, ["+","++"] becomes
             // "+,++", which GetDicBvDiag splits back.
-            a.phs = String.Join(",", info.lstPHs.ToArray());
-            a.las = String.Join(",", info.lstLAs.ToArray());
-            a.snas = String.Join(",", info.lstSNAs.ToArray());
-            a.nags = String.Join(",", info.lstNAGs.ToArray());
-            a.gadps = String.Join(",", info.lstGADPs.ToArray());
-            a.h2o2s = String.Join(",", info.lstH2O2s.ToArray());
-            a.les = String.Join(",", info.lstLEs.ToArray());
-            a.pips = String.Join(",", info.lstPIPs.ToArray());
-            a.guss = String.Join(",", info.lstGUSs.ToArray());
-            a.oxs = String.Join(",", info.lstOXs.ToArray());
-            a.diagnose = info.strDiagnose;
+            row.phs = String.Join(",", info.lstPHs.ToArray());
+            row.las = String.Join(",", info.lstLAs.ToArray());
+            row.snas = String.Join(",", info.lstSNAs.ToArray());
+            row.nags = String.Join(",", info.lstNAGs.ToArray());
+            row.gadps = String.Join(",", info.lstGADPs.ToArray());
+            row.h2o2s = String.Join(",", info.lstH2O2s.ToArray());
+            row.les = String.Join(",", info.lstLEs.ToArray());
+            row.pips = String.Join(",", info.lstPIPs.ToArray());
+            row.guss = String.Join(",", info.lstGUSs.ToArray());
+            row.oxs = String.Join(",", info.lstOXs.ToArray());
+            row.diagnose = info.strDiagnose;
 
-            iRet = op.Insert(a);
+            iRet = op.Insert(row);
             if (iRet <= 0)
             {
                 xlog.log4.LogError("干化学联合诊断插入失败。" + op.GetLastErr(), null);
@@ -2642,21 +2637,21 @@ namespace xdmgr
         {
             bool ret = true;
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            Sldbtabs.DicBvDiagnoseInfo a = op.ByIdentification(iKeyID);
+            Sldbtabs.DicBvDiagnoseInfo row = op.ByIdentification(iKeyID);
             // A missing key is not checked before the fields are set.
-            a.phs = String.Join(",", info.lstPHs.ToArray());
-            a.las = String.Join(",", info.lstLAs.ToArray());
-            a.snas = String.Join(",", info.lstSNAs.ToArray());
-            a.nags = String.Join(",", info.lstNAGs.ToArray());
-            a.gadps = String.Join(",", info.lstGADPs.ToArray());
-            a.h2o2s = String.Join(",", info.lstH2O2s.ToArray());
-            a.les = String.Join(",", info.lstLEs.ToArray());
-            a.pips = String.Join(",", info.lstPIPs.ToArray());
-            a.guss = String.Join(",", info.lstGUSs.ToArray());
-            a.oxs = String.Join(",", info.lstOXs.ToArray());
-            a.diagnose = info.strDiagnose;
-            int ret1 = op.Update(iKeyID, a);
-            if (ret1 != 0)
+            row.phs = String.Join(",", info.lstPHs.ToArray());
+            row.las = String.Join(",", info.lstLAs.ToArray());
+            row.snas = String.Join(",", info.lstSNAs.ToArray());
+            row.nags = String.Join(",", info.lstNAGs.ToArray());
+            row.gadps = String.Join(",", info.lstGADPs.ToArray());
+            row.h2o2s = String.Join(",", info.lstH2O2s.ToArray());
+            row.les = String.Join(",", info.lstLEs.ToArray());
+            row.pips = String.Join(",", info.lstPIPs.ToArray());
+            row.guss = String.Join(",", info.lstGUSs.ToArray());
+            row.oxs = String.Join(",", info.lstOXs.ToArray());
+            row.diagnose = info.strDiagnose;
+            int iUpdate = op.Update(iKeyID, row);
+            if (iUpdate != 0)
             {
                 xlog.log4.LogError("干化学联合诊断更新失败。" + op.GetLastErr(), null);
                 ret = false;
@@ -2671,11 +2666,8 @@ namespace xdmgr
         {
             bool ret = false;
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            // This lookup uses key 0 whatever keyID is, and its result is not read. Only the
-            // Delete call decides the return value.
-            var a = op.ByIdentification(0);
-            int a1 = op.Delete(keyID);
-            if (a1 != 0)
+            int iDelete = op.Delete(keyID);
+            if (iDelete != 0)
                 xlog.log4.LogError("移除功能学联检失败。" + op.GetLastErr(), null);
             else
                 ret = true;
@@ -2689,14 +2681,14 @@ namespace xdmgr
         {
             Dictionary<int, string> diags = new Dictionary<int, string>();
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            List<Sldbtabs.DicBvDiagnoseInfo> a = op.GetAll();
-            if (a != null)
+            List<Sldbtabs.DicBvDiagnoseInfo> rows = op.GetAll();
+            if (rows != null)
             {
-                for (int i = 0; i < a.Count; i++)
+                for (int i = 0; i < rows.Count; i++)
                 {
                     // The indexer means a repeated id keeps the last diagnosis instead of
                     // throwing.
-                    diags[a[i].id] = a[i].diagnose;
+                    diags[rows[i].id] = rows[i].diagnose;
                 }
             }
             return diags;
@@ -2708,8 +2700,7 @@ namespace xdmgr
         public static List<Sldbtabs.DicBvDiagnoseInfo> GetAllDicBvDiags()
         {
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            List<Sldbtabs.DicBvDiagnoseInfo> lstInfos = op.GetAll();
-            return lstInfos;
+            return op.GetAll();
         }
 
         /// <summary>
@@ -2720,23 +2711,23 @@ namespace xdmgr
             DataSL.DicBvDiagInfo info = new DataSL.DicBvDiagInfo();
             info.iKeyId = -1;
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            Sldbtabs.DicBvDiagnoseInfo a = op.ByIdentification(iKeyID);
-            if (a != null)
+            Sldbtabs.DicBvDiagnoseInfo row = op.ByIdentification(iKeyID);
+            if (row != null)
             {
-                info.iKeyId = a.id;
-                info.strDiagnose = a.diagnose;
+                info.iKeyId = row.id;
+                info.strDiagnose = row.diagnose;
                 // An empty stored value splits to a single "" entry, so a rule with no values
                 // comes back as a one-element list.
-                info.lstPHs = new List<string>(a.phs.Split(','));
-                info.lstLAs = new List<string>(a.las.Split(','));
-                info.lstSNAs = new List<string>(a.snas.Split(','));
-                info.lstNAGs = new List<string>(a.nags.Split(','));
-                info.lstGADPs = new List<string>(a.gadps.Split(','));
-                info.lstH2O2s = new List<string>(a.h2o2s.Split(','));
-                info.lstLEs = new List<string>(a.les.Split(','));
-                info.lstPIPs = new List<string>(a.pips.Split(','));
-                info.lstGUSs = new List<string>(a.guss.Split(','));
-                info.lstOXs = new List<string>(a.oxs.Split(','));
+                info.lstPHs = new List<string>(row.phs.Split(','));
+                info.lstLAs = new List<string>(row.las.Split(','));
+                info.lstSNAs = new List<string>(row.snas.Split(','));
+                info.lstNAGs = new List<string>(row.nags.Split(','));
+                info.lstGADPs = new List<string>(row.gadps.Split(','));
+                info.lstH2O2s = new List<string>(row.h2o2s.Split(','));
+                info.lstLEs = new List<string>(row.les.Split(','));
+                info.lstPIPs = new List<string>(row.pips.Split(','));
+                info.lstGUSs = new List<string>(row.guss.Split(','));
+                info.lstOXs = new List<string>(row.oxs.Split(','));
             }
             return info;
         }
@@ -2747,9 +2738,9 @@ namespace xdmgr
         public static bool ContainDiagnose(string strDiagnose)
         {
             Sldbtabs.DicBvDiagnoseInfoOP op = new Sldbtabs.DicBvDiagnoseInfoOP();
-            Sldbtabs.DicBvDiagnoseInfo a = op.ContainDiagnose(strDiagnose);
+            Sldbtabs.DicBvDiagnoseInfo row = op.ContainDiagnose(strDiagnose);
             // A diagnosis counts as present whenever ContainDiagnose returns any row.
-            if (a == null) return false;
+            if (row == null) return false;
             else return true;
         }
 
@@ -2856,8 +2847,8 @@ namespace xdmgr
         {
             bool ret = false;
             Sldbtabs.QcregisterinfoOP op = new Sldbtabs.QcregisterinfoOP();
-            Sldbtabs.Qcregisterinfo a = op.ByIdentification(key);
-            if (a != null)
+            Sldbtabs.Qcregisterinfo row = op.ByIdentification(key);
+            if (row != null)
             {
                 if (op.Delete(key) == 0)
                 {
@@ -3132,8 +3123,8 @@ namespace xdmgr
         {
             bool ret = false;
             Sldbtabs.QctargetvalueinfoOP op = new Sldbtabs.QctargetvalueinfoOP();
-            Sldbtabs.Qctargetvalueinfo a = op.ByIdentification(key);
-            if (a != null)
+            Sldbtabs.Qctargetvalueinfo row = op.ByIdentification(key);
+            if (row != null)
             {
                 if (op.Delete(key) == 0)
                 {
