@@ -36,7 +36,7 @@ namespace xdmgr
         /// </summary>
         private static int DataSave_U1600Plus(Result result, string strFilePath)
         {
-            int iSample = 0, iPlus = 0;
+            int iOriginalId = 0, iCombinedId = 0;
 
             #region U1600Plus原生样本数据
 
@@ -78,103 +78,103 @@ namespace xdmgr
 
             #region U1600Plus干化学数据
 
-            var var1600Plus = new Drychemistryinfo();
+            var dry1600Plus = new Drychemistryinfo();
             var dboperDry = new DrychemistryinfoOP();
 
             // Image path is strFilePath joined with the result's relative path, then every
             // backslash is doubled, e.g. C:\a + x.png becomes C:\\a\\x.png in the stored text.
-            var1600Plus.dryimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath ?? "");
-            var1600Plus.dryimgpath = var1600Plus.dryimgpath.Replace("\\", "\\\\");
+            dry1600Plus.dryimgpath = System.IO.Path.Combine(strFilePath, result.dryChemicalResult.imagePath ?? "");
+            dry1600Plus.dryimgpath = dry1600Plus.dryimgpath.Replace("\\", "\\\\");
 
             if (result.dryChemicalResult.dryChemicalData != null)
             {
-                foreach (var temp in result.dryChemicalResult.dryChemicalData)
+                foreach (var dryItem in result.dryChemicalResult.dryChemicalData)
                 {
-                    var grade = temp.result_grade.ToString();
-                    var s0 = temp.result_sys == null ? "" : temp.result_sys;
-                    var s1 = temp.result_si == null ? "" : temp.result_si;
-                    var s2 = temp.result_conv == null ? "" : temp.result_conv;
-                    var s3 = temp.result_eng == null ? "" : temp.result_eng;
-                    var s4 = temp.result_reflect == null ? "" : temp.result_reflect;
+                    var grade = dryItem.result_grade.ToString();
+                    var sys = dryItem.result_sys == null ? "" : dryItem.result_sys;
+                    var si = dryItem.result_si == null ? "" : dryItem.result_si;
+                    var conv = dryItem.result_conv == null ? "" : dryItem.result_conv;
+                    var eng = dryItem.result_eng == null ? "" : dryItem.result_eng;
+                    var reflect = dryItem.result_reflect == null ? "" : dryItem.result_reflect;
 
                     // Each item is stored as six pipe-separated fields in fixed order:
                     // grade|sys|si|conv|eng|reflect. A value that itself contains '|' would shift
                     // the later fields.
-                    var allRes = grade + "|" + s0 + "|" + s1 + "|" + s2 + "|" + s3 + "|" + s4;
+                    var allRes = grade + "|" + sys + "|" + si + "|" + conv + "|" + eng + "|" + reflect;
 
                     // Names are matched after trimming and lower-casing; two spellings map to one
                     // column for wbc/leu, acr/ma/cr and pcr/pro/cr. Unknown names are dropped
                     // silently, and a repeated name keeps the last value.
-                    if (temp.itemName.Trim().ToLower() == "wbc" || temp.itemName.Trim().ToLower() == "leu")
+                    if (dryItem.itemName.Trim().ToLower() == "wbc" || dryItem.itemName.Trim().ToLower() == "leu")
                     {
-                        var1600Plus.wbc = allRes;
+                        dry1600Plus.wbc = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ket")
+                    else if (dryItem.itemName.Trim().ToLower() == "ket")
                     {
-                        var1600Plus.ket = allRes;
+                        dry1600Plus.ket = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "nit")
+                    else if (dryItem.itemName.Trim().ToLower() == "nit")
                     {
-                        var1600Plus.nit = allRes;
+                        dry1600Plus.nit = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "uro")
+                    else if (dryItem.itemName.Trim().ToLower() == "uro")
                     {
-                        var1600Plus.uro = allRes;
+                        dry1600Plus.uro = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "bil")
+                    else if (dryItem.itemName.Trim().ToLower() == "bil")
                     {
-                        var1600Plus.bil = allRes;
+                        dry1600Plus.bil = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "pro")
+                    else if (dryItem.itemName.Trim().ToLower() == "pro")
                     {
-                        var1600Plus.pro = allRes;
+                        dry1600Plus.pro = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "glu")
+                    else if (dryItem.itemName.Trim().ToLower() == "glu")
                     {
-                        var1600Plus.glu = allRes;
+                        dry1600Plus.glu = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "sg")
+                    else if (dryItem.itemName.Trim().ToLower() == "sg")
                     {
-                        var1600Plus.sg = allRes;
+                        dry1600Plus.sg = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "bld")
+                    else if (dryItem.itemName.Trim().ToLower() == "bld")
                     {
-                        var1600Plus.bld = allRes;
+                        dry1600Plus.bld = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ph")
+                    else if (dryItem.itemName.Trim().ToLower() == "ph")
                     {
-                        var1600Plus.ph = allRes;
+                        dry1600Plus.ph = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "vc")
+                    else if (dryItem.itemName.Trim().ToLower() == "vc")
                     {
-                        var1600Plus.vc = allRes;
+                        dry1600Plus.vc = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "cr")
+                    else if (dryItem.itemName.Trim().ToLower() == "cr")
                     {
-                        var1600Plus.cr = allRes;
+                        dry1600Plus.cr = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ca")
+                    else if (dryItem.itemName.Trim().ToLower() == "ca")
                     {
-                        var1600Plus.ca = allRes;
+                        dry1600Plus.ca = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ma")
+                    else if (dryItem.itemName.Trim().ToLower() == "ma")
                     {
-                        var1600Plus.ma = allRes;
+                        dry1600Plus.ma = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "acr" || temp.itemName.Trim().ToLower() == "ma/cr")
+                    else if (dryItem.itemName.Trim().ToLower() == "acr" || dryItem.itemName.Trim().ToLower() == "ma/cr")
                     {
-                        var1600Plus.acr = allRes;
+                        dry1600Plus.acr = allRes;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "pcr" || temp.itemName.Trim().ToLower() == "pro/cr")
+                    else if (dryItem.itemName.Trim().ToLower() == "pcr" || dryItem.itemName.Trim().ToLower() == "pro/cr")
                     {
-                        var1600Plus.pcr = allRes;
+                        dry1600Plus.pcr = allRes;
                     }
                 }
             }
 
             // The strip row is inserted first because its id is copied into both sample rows
             // below.
-            var ret = dboperDry.Insert(var1600Plus);
+            var dryId = dboperDry.Insert(dry1600Plus);
 
             #endregion
 
@@ -190,16 +190,16 @@ namespace xdmgr
                 iPlusSerialNum = fPlusSerialNum.serialnum;
             }
 
-            sam1600Plus.drychemistrydbkeyids = ret.ToString();
+            sam1600Plus.drychemistrydbkeyids = dryId.ToString();
             // Serial is zero-padded to eight digits, e.g. 42 becomes 00000042.
             sam1600Plus.serialnum = iPlusSerialNum.ToString().PadLeft(8, '0');
-            iSample = dboperSam.Insert(sam1600Plus);
+            iOriginalId = dboperSam.Insert(sam1600Plus);
 
-            samCombined.drychemistrydbkeyids = ret.ToString();
+            samCombined.drychemistrydbkeyids = dryId.ToString();
             // Links the combined row back to the original-sample row just inserted.
-            samCombined.plusid = iSample;
+            samCombined.plusid = iOriginalId;
             samCombined.serialnum = iPlusSerialNum.ToString().PadLeft(8, '0');
-            iPlus = dboperCombined.Insert(samCombined);
+            iCombinedId = dboperCombined.Insert(samCombined);
 
             var fitem = new Latestserialnum();
             // A new row holding serial+1 is inserted rather than updated, so GetLastSerialNum must
@@ -210,14 +210,14 @@ namespace xdmgr
 
             #endregion
 
-            return iPlus;
+            return iCombinedId;
         }
 
         /// <summary>
         /// Finds the pending chemistry sample for this particle result. Returns its key, or 0 for
         /// no match.
         /// </summary>
-        private static int MatchFuntion(Result result)
+        private static int FindMatchKey(Result result)
         {
             var strBarcode = result.sampleResult.barCode == null ? "" : result.sampleResult.barCode.Trim();
             int iTubeNum = result.sampleResult.tubeNum,
@@ -228,22 +228,22 @@ namespace xdmgr
                 return 0;
             }
 
-            foreach (var v in mMatchDic)
+            foreach (var pending in mMatchDic)
             {
                 // Barcodes are compared only when both sides have one; otherwise rack and tube
                 // numbers must both be equal. The first hit in dictionary order wins.
-                if (v.Value.strBarcode.Trim() != "" && strBarcode != "")
+                if (pending.Value.strBarcode.Trim() != "" && strBarcode != "")
                 {
-                    if (v.Value.strBarcode.Trim() == strBarcode)
+                    if (pending.Value.strBarcode.Trim() == strBarcode)
                     {
-                        return v.Key;
+                        return pending.Key;
                     }
                 }
                 else
                 {
-                    if (v.Value.iRackNum == iRackNum && v.Value.iTubeNum == iTubeNum)
+                    if (pending.Value.iRackNum == iRackNum && pending.Value.iTubeNum == iTubeNum)
                     {
-                        return v.Key;
+                        return pending.Key;
                     }
                 }
             }
@@ -267,108 +267,108 @@ namespace xdmgr
         /// </summary>
         private static int DataSave_UD2000(Result result, string strFilePath)
         {
-            int i = 0;
+            int iTangibleId = 0;
             var tanInfo = new Tangibleinfo();
-            var mOperB = new TangibleinfoOP();
+            var dboperTangible = new TangibleinfoOP();
 
             if (result.lisTangibleValueResult != null && result.lisTangibleValueResult.Count > 0)
             {
-                foreach (var temp in result.lisTangibleValueResult)
+                foreach (var tanItem in result.lisTangibleValueResult)
                 {
                     // Only result_sys is kept per item. Names must match exactly after trim and
                     // lower-case, including punctuation such as "cond." and "x`tal"; unknown names
                     // are dropped.
-                    if (temp.itemName.Trim().ToLower() == "bact")
+                    if (tanItem.itemName.Trim().ToLower() == "bact")
                     {
-                        tanInfo.bact = temp.result_sys;
+                        tanInfo.bact = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "cast")
+                    else if (tanItem.itemName.Trim().ToLower() == "cast")
                     {
-                        tanInfo.cast = temp.result_sys;
+                        tanInfo.cast = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "cond.")
+                    else if (tanItem.itemName.Trim().ToLower() == "cond.")
                     {
-                        tanInfo.cond = temp.result_sys;
+                        tanInfo.cond = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "debris")
+                    else if (tanItem.itemName.Trim().ToLower() == "debris")
                     {
-                        tanInfo.debris = temp.result_sys;
+                        tanInfo.debris = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ec")
+                    else if (tanItem.itemName.Trim().ToLower() == "ec")
                     {
-                        tanInfo.ec = temp.result_sys;
+                        tanInfo.ec = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "hy.cast")
+                    else if (tanItem.itemName.Trim().ToLower() == "hy.cast")
                     {
-                        tanInfo.hy_cast = temp.result_sys;
+                        tanInfo.hy_cast = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "lysed rbc")
+                    else if (tanItem.itemName.Trim().ToLower() == "lysed rbc")
                     {
-                        tanInfo.lysed_rbc = temp.result_sys;
+                        tanInfo.lysed_rbc = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "mucus")
+                    else if (tanItem.itemName.Trim().ToLower() == "mucus")
                     {
-                        tanInfo.mucus = temp.result_sys;
+                        tanInfo.mucus = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "nl rbc")
+                    else if (tanItem.itemName.Trim().ToLower() == "nl rbc")
                     {
-                        tanInfo.nl_rbc = temp.result_sys;
+                        tanInfo.nl_rbc = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "non sec")
+                    else if (tanItem.itemName.Trim().ToLower() == "non sec")
                     {
-                        tanInfo.non_sec = temp.result_sys;
+                        tanInfo.non_sec = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "op")
+                    else if (tanItem.itemName.Trim().ToLower() == "op")
                     {
-                        tanInfo.op = temp.result_sys;
+                        tanInfo.op = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "osmo.")
+                    else if (tanItem.itemName.Trim().ToLower() == "osmo.")
                     {
-                        tanInfo.osmo = temp.result_sys;
+                        tanInfo.osmo = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "path.cast")
+                    else if (tanItem.itemName.Trim().ToLower() == "path.cast")
                     {
-                        tanInfo.path_cast = temp.result_sys;
+                        tanInfo.path_cast = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "rbc")
+                    else if (tanItem.itemName.Trim().ToLower() == "rbc")
                     {
-                        tanInfo.rbc = temp.result_sys;
+                        tanInfo.rbc = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "rtec")
+                    else if (tanItem.itemName.Trim().ToLower() == "rtec")
                     {
-                        tanInfo.rtec = temp.result_sys;
+                        tanInfo.rtec = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "sperm")
+                    else if (tanItem.itemName.Trim().ToLower() == "sperm")
                     {
-                        tanInfo.sperm = temp.result_sys;
+                        tanInfo.sperm = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "squa.ec")
+                    else if (tanItem.itemName.Trim().ToLower() == "squa.ec")
                     {
-                        tanInfo.squa_ec = temp.result_sys;
+                        tanInfo.squa_ec = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "temp.")
+                    else if (tanItem.itemName.Trim().ToLower() == "temp.")
                     {
-                        tanInfo.temp = temp.result_sys;
+                        tanInfo.temp = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "tran ec")
+                    else if (tanItem.itemName.Trim().ToLower() == "tran ec")
                     {
-                        tanInfo.tran_ec = temp.result_sys;
+                        tanInfo.tran_ec = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "wbc")
+                    else if (tanItem.itemName.Trim().ToLower() == "wbc")
                     {
-                        tanInfo.wbc = temp.result_sys;
+                        tanInfo.wbc = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "wbc clumps")
+                    else if (tanItem.itemName.Trim().ToLower() == "wbc clumps")
                     {
-                        tanInfo.wbcclumps = temp.result_sys;
+                        tanInfo.wbcclumps = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "x`tal")
+                    else if (tanItem.itemName.Trim().ToLower() == "x`tal")
                     {
-                        tanInfo.xtal = temp.result_sys;
+                        tanInfo.xtal = tanItem.result_sys;
                     }
-                    else if (temp.itemName.Trim().ToLower() == "ylc")
+                    else if (tanItem.itemName.Trim().ToLower() == "ylc")
                     {
-                        tanInfo.ylc = temp.result_sys;
+                        tanInfo.ylc = tanItem.result_sys;
                     }
                 }
             }
@@ -376,7 +376,7 @@ namespace xdmgr
             tanInfo.tangibleimgpath = strFilePath;
             // Backslashes are doubled the same way as the chemistry image path.
             tanInfo.tangibleimgpath = tanInfo.tangibleimgpath.Replace("\\", "\\\\");
-            i = mOperB.Insert(tanInfo);
+            iTangibleId = dboperTangible.Insert(tanInfo);
 
             #region 流水号处理
 
@@ -391,7 +391,7 @@ namespace xdmgr
 
             #endregion
 
-            var ret = 0;
+            var iOriginalId = 0;
             //更新原生样本数据
             {
                 var sam = new Originalsampleinfo();
@@ -411,15 +411,15 @@ namespace xdmgr
                 // tangibledbkeyids; the key list is pipe-separated, e.g. "5|9".
                 if (sam.tangibledbkeyids == "")
                 {
-                    sam.tangibledbkeyids = i.ToString();
+                    sam.tangibledbkeyids = iTangibleId.ToString();
                 }
                 else
                 {
-                    sam.tangibledbkeyids = sam.tangibledbkeyids + "|" + i.ToString();
+                    sam.tangibledbkeyids = sam.tangibledbkeyids + "|" + iTangibleId.ToString();
                 }
 
                 sam.serialnum = iSerialNum.ToString().PadLeft(8, '0');
-                ret = dboperSam.Insert(sam);
+                iOriginalId = dboperSam.Insert(sam);
             }
 
             //更新组合样本数据
@@ -427,7 +427,7 @@ namespace xdmgr
             var dboperSamc = new CombinedsampleinfoOP();
 
             //查找匹配的样本
-            var matchKey = MatchFuntion(result);
+            var matchKey = FindMatchKey(result);
             // 0 means no partner, so a real combined-row id of 0 could never be matched.
             if (matchKey != 0)
             {
@@ -435,16 +435,16 @@ namespace xdmgr
                 mMatchDic.Remove(matchKey);
                 samc = dboperSamc.ByIdentification(matchKey);
 
-                samc.udid = ret;
+                samc.udid = iOriginalId;
                 // Test type 2 marks the combined row as holding both analyzers' results.
                 samc.testtype = 2;
                 if (samc.tangibledbkeyids == "")
                 {
-                    samc.tangibledbkeyids = i.ToString();
+                    samc.tangibledbkeyids = iTangibleId.ToString();
                 }
                 else
                 {
-                    samc.tangibledbkeyids = samc.tangibledbkeyids + "|" + i.ToString();
+                    samc.tangibledbkeyids = samc.tangibledbkeyids + "|" + iTangibleId.ToString();
                 }
 
                 dboperSamc.Update(samc.id, samc);
@@ -462,14 +462,14 @@ namespace xdmgr
                 samc.errcode = (short)result.sampleResult.errCode;
                 samc.errdesc = result.sampleResult.errDesc == null ? "" : result.sampleResult.errDesc;
 
-                samc.udid = ret;
+                samc.udid = iOriginalId;
                 if (samc.tangibledbkeyids == "")
                 {
-                    samc.tangibledbkeyids = i.ToString();
+                    samc.tangibledbkeyids = iTangibleId.ToString();
                 }
                 else
                 {
-                    samc.tangibledbkeyids = samc.tangibledbkeyids + "|" + i.ToString();
+                    samc.tangibledbkeyids = samc.tangibledbkeyids + "|" + iTangibleId.ToString();
                 }
 
                 samc.serialnum = iSerialNum.ToString().PadLeft(8, '0');
@@ -497,7 +497,7 @@ namespace xdmgr
         /// </summary>
         public static int DataSave(Result result, string strFilePath, int devType)
         {
-            int i = 0;
+            int iCombinedId = 0;
 
             if (devType == 0)
             {
@@ -511,21 +511,21 @@ namespace xdmgr
                 fMatchField.iRackNum = result.sampleResult.tubeRackNum;
 
                 //1600标准入库
-                i = DataSave_U1600Plus(result, strFilePath);
+                iCombinedId = DataSave_U1600Plus(result, strFilePath);
 
                 if (mIsMatch) //需要匹配的场合，保存的是原生数据表的id，不是组合
                 {
                     // Dictionary.Add throws if the same key is already pending.
-                    mMatchDic.Add(i, fMatchField);
+                    mMatchDic.Add(iCombinedId, fMatchField);
                 }
             }
             else
             {
                 //UD2000合并入库
-                i = DataSave_UD2000(result, strFilePath);
+                iCombinedId = DataSave_UD2000(result, strFilePath);
             }
 
-            return i;
+            return iCombinedId;
         }
 
         /// <summary>
@@ -545,36 +545,36 @@ namespace xdmgr
         /// </summary>
         public static DataUD.DryChemistryInfo GetDryChemistry(int iDryKey)
         {
-            var iB = new DataUD.DryChemistryInfo();
+            var info = new DataUD.DryChemistryInfo();
             // An id of -1 tells callers the key was not found; the other fields stay at their
             // defaults.
-            iB.iDryChemistryId = -1; ;
+            info.iDryChemistryId = -1; ;
 
             var dboper = new DrychemistryinfoOP();
-            var fB = dboper.ByIdentification(iDryKey);
-            if (fB != null)
+            var fRow = dboper.ByIdentification(iDryKey);
+            if (fRow != null)
             {
-                iB.iDryChemistryId = fB.id;
-                iB.strWbc = fB.wbc;
-                iB.strKet = fB.ket;
-                iB.strNit = fB.nit;
-                iB.strUro = fB.uro;
-                iB.strBil = fB.bil;
-                iB.strPro = fB.pro;
-                iB.strGlu = fB.glu;
-                iB.strSg = fB.sg;
-                iB.strBld = fB.bld;
-                iB.strPh = fB.ph;
-                iB.strVc = fB.vc;
-                iB.strCr = fB.cr;
-                iB.strCa = fB.ca;
-                iB.strMa = fB.ma;
-                iB.strAcr = fB.acr;
-                iB.strPcr = fB.pcr;
-                iB.strDryImgPath = fB.dryimgpath;
+                info.iDryChemistryId = fRow.id;
+                info.strWbc = fRow.wbc;
+                info.strKet = fRow.ket;
+                info.strNit = fRow.nit;
+                info.strUro = fRow.uro;
+                info.strBil = fRow.bil;
+                info.strPro = fRow.pro;
+                info.strGlu = fRow.glu;
+                info.strSg = fRow.sg;
+                info.strBld = fRow.bld;
+                info.strPh = fRow.ph;
+                info.strVc = fRow.vc;
+                info.strCr = fRow.cr;
+                info.strCa = fRow.ca;
+                info.strMa = fRow.ma;
+                info.strAcr = fRow.acr;
+                info.strPcr = fRow.pcr;
+                info.strDryImgPath = fRow.dryimgpath;
             }
 
-            return iB;
+            return info;
         }
 
         /// <summary>
@@ -583,16 +583,16 @@ namespace xdmgr
         public static DataUD.CombinedSampleInfo GetSample(int sampleDBKeyID)
         {
             // Returned unchanged when the row is missing.
-            var infoProduct = new DataUD.CombinedSampleInfo(0);
+            var info = new DataUD.CombinedSampleInfo(0);
 
-            var dboperProduct = new CombinedsampleinfoOP();
-            var fProduct = dboperProduct.ByIdentification(sampleDBKeyID);
-            if (fProduct != null)
+            var dboper = new CombinedsampleinfoOP();
+            var fSample = dboper.ByIdentification(sampleDBKeyID);
+            if (fSample != null)
             {
-                infoProduct = ToDataCommStruct(fProduct);
+                info = ToDataCommStruct(fSample);
             }
 
-            return infoProduct;
+            return info;
         }
 
         /// <summary>
@@ -601,20 +601,20 @@ namespace xdmgr
         public static List<DataUD.CombinedSampleInfo> GetSamples(DateTime startTime, DateTime endTime)
         {
             // Returns null, not an empty list, when the query returns null.
-            List<DataUD.CombinedSampleInfo> lisprosInfo = null;
+            List<DataUD.CombinedSampleInfo> lisInfo = null;
 
-            var dboperpros = new CombinedsampleinfoOP();
-            var lispros = dboperpros.BySampleStartEndTime(startTime, endTime);
-            if (lispros != null)
+            var dboper = new CombinedsampleinfoOP();
+            var lisSamples = dboper.BySampleStartEndTime(startTime, endTime);
+            if (lisSamples != null)
             {
-                lisprosInfo = new List<DataUD.CombinedSampleInfo>();
-                for (var k = 0; k < lispros.Count; k++)
+                lisInfo = new List<DataUD.CombinedSampleInfo>();
+                for (var k = 0; k < lisSamples.Count; k++)
                 {
-                    lisprosInfo.Add(ToDataCommStruct(lispros[k]));
+                    lisInfo.Add(ToDataCommStruct(lisSamples[k]));
                 }
             }
 
-            return lisprosInfo;
+            return lisInfo;
         }
 
         private static DataUD.CombinedSampleInfo ToDataCommStruct(Combinedsampleinfo sam)
@@ -715,41 +715,41 @@ namespace xdmgr
         // 获取一条管型数据
         public static DataUD.TangibleInfo GetTangible(int iTanKey)
         {
-            var iB = new DataUD.TangibleInfo();
-            iB.iTanibleId = -1;
+            var info = new DataUD.TangibleInfo();
+            info.iTanibleId = -1;
 
             var dboper = new TangibleinfoOP();
-            var fB = dboper.ByIdentification(iTanKey);
-            if (fB != null)
+            var fRow = dboper.ByIdentification(iTanKey);
+            if (fRow != null)
             {
-                iB.iTanibleId = fB.id;
-                iB.strBact = fB.bact;
-                iB.strCast = fB.cast;
-                iB.strCond = fB.cond;
-                iB.strDebris = fB.debris;
-                iB.strEc = fB.ec;
-                iB.strHyCast = fB.hy_cast;
-                iB.strLysedRbc = fB.lysed_rbc;
-                iB.strMucus = fB.mucus;
-                iB.strNlRbc = fB.nl_rbc;
-                iB.strNonSec = fB.non_sec;
-                iB.strOp = fB.op;
-                iB.strOsmo = fB.osmo;
-                iB.strPathCast = fB.path_cast;
-                iB.strRbc = fB.rbc;
-                iB.strRtec = fB.rtec;
-                iB.strSperm = fB.sperm;
-                iB.strSquaEc = fB.squa_ec;
-                iB.strTemp = fB.temp;
-                iB.strTranEc = fB.tran_ec;
-                iB.strWbc = fB.wbc;
-                iB.strWbcClumps = fB.wbcclumps;
-                iB.strXtal = fB.xtal;
-                iB.strYlc = fB.ylc;
-                iB.strTangibleImgPath = fB.tangibleimgpath;
+                info.iTanibleId = fRow.id;
+                info.strBact = fRow.bact;
+                info.strCast = fRow.cast;
+                info.strCond = fRow.cond;
+                info.strDebris = fRow.debris;
+                info.strEc = fRow.ec;
+                info.strHyCast = fRow.hy_cast;
+                info.strLysedRbc = fRow.lysed_rbc;
+                info.strMucus = fRow.mucus;
+                info.strNlRbc = fRow.nl_rbc;
+                info.strNonSec = fRow.non_sec;
+                info.strOp = fRow.op;
+                info.strOsmo = fRow.osmo;
+                info.strPathCast = fRow.path_cast;
+                info.strRbc = fRow.rbc;
+                info.strRtec = fRow.rtec;
+                info.strSperm = fRow.sperm;
+                info.strSquaEc = fRow.squa_ec;
+                info.strTemp = fRow.temp;
+                info.strTranEc = fRow.tran_ec;
+                info.strWbc = fRow.wbc;
+                info.strWbcClumps = fRow.wbcclumps;
+                info.strXtal = fRow.xtal;
+                info.strYlc = fRow.ylc;
+                info.strTangibleImgPath = fRow.tangibleimgpath;
             }
 
-            return iB;
+            return info;
         }
 
         public static List<DataUD.OriginalSampleInfo> GetOriginalSampleInfoList(List<int> ids)
@@ -757,12 +757,12 @@ namespace xdmgr
             var lis = new List<DataUD.OriginalSampleInfo>();
 
             var dboper = new OriginalsampleinfoOP();
-            var fPrint = dboper.ByIdentifications(ids);
-            if (fPrint != null && fPrint.Count > 0)
+            var fSamples = dboper.ByIdentifications(ids);
+            if (fSamples != null && fSamples.Count > 0)
             {
-                foreach (var fP in fPrint)
+                foreach (var fSample in fSamples)
                 {
-                    lis.Add(ToDataCommStruct(fP));
+                    lis.Add(ToDataCommStruct(fSample));
                 }
             }
 
@@ -774,10 +774,10 @@ namespace xdmgr
             var ret = new DataUD.OriginalSampleInfo(0);
 
             var dboper = new OriginalsampleinfoOP();
-            var fPrint = dboper.ByIdentification(id);
-            if (fPrint != null)
+            var fSample = dboper.ByIdentification(id);
+            if (fSample != null)
             {
-                ret = ToDataCommStruct(fPrint);
+                ret = ToDataCommStruct(fSample);
             }
 
             return ret;
@@ -800,7 +800,6 @@ namespace xdmgr
         public static void DeleteCombinedSample(int combinedKey)
         {
             var dboper = new CombinedsampleinfoOP();
-            var item = dboper.ByIdentification(combinedKey);
             // Delete returning nonzero is logged as failure; nothing is thrown.
             int iret = dboper.Delete(combinedKey);
             if (iret != 0)
