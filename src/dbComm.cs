@@ -279,7 +279,7 @@ namespace xdmgr
                 if (db_itemInfos != null)
                 {
                     //去掉重复键
-                    db_itemInfos = db_itemInfos.Where((item1, item2) => db_itemInfos.FindIndex(it => it.striptype == item1.striptype) == item2).ToList();
+                    db_itemInfos = db_itemInfos.Where((item, index) => db_itemInfos.FindIndex(it => it.striptype == item.striptype) == index).ToList();
                     stripTypes = new List<string>();
                     foreach (ItemInfo info in db_itemInfos)
                     {
@@ -294,7 +294,7 @@ namespace xdmgr
                 if (db_iteminfos != null)
                 {
                     //去掉重复键
-                    db_iteminfos = db_iteminfos.Where((item1, item2) => db_iteminfos.FindIndex(it => it.striptype == item1.striptype) == item2).ToList();
+                    db_iteminfos = db_iteminfos.Where((item, index) => db_iteminfos.FindIndex(it => it.striptype == item.striptype) == index).ToList();
                     stripTypes = new List<string>();
                     foreach (Iteminfo info in db_iteminfos)
                     {
@@ -381,17 +381,17 @@ namespace xdmgr
                     // returns a default pair on a miss, whose Key cannot be told from a real first
                     // entry.
                     bool isFound = false;
-                    var urines = xconfig.urinevet.Urine_DryChemicalItemName.FirstOrDefault(z =>
+                    var nameEntry = xconfig.urinevet.Urine_DryChemicalItemName.FirstOrDefault(entry =>
                          {
                              // Names match without case; an item with no match is dropped, and two
                              // rows matching the same name leave the later row in the dictionary.
-                             if (z.Value.ToLower() == db_listInfo[i].itemname.ToLower())
+                             if (entry.Value.ToLower() == db_listInfo[i].itemname.ToLower())
                                  return isFound = true;
                              else
                                  return false;
                          });
                     if (isFound)
-                        itemInfos[urines.Key] = itemInfo;
+                        itemInfos[nameEntry.Key] = itemInfo;
                 }
             }
 
@@ -509,8 +509,8 @@ namespace xdmgr
             int result = -1;
             ReferenceinfoOP op = new ReferenceinfoOP();
             // Read first only to decide whether to delete; -1 means the query returned null.
-            List<Referenceinfo> db_info = op.ByAnimalTypeId(animalTypeKey);
-            if (db_info!=null)
+            List<Referenceinfo> db_infos = op.ByAnimalTypeId(animalTypeKey);
+            if (db_infos!=null)
             {
                 result = op.DeleteByAnimalTypeId(animalTypeKey);
             }

@@ -104,11 +104,11 @@ namespace xdmgr
                 BvdetectioninfoKey = BvdetectioninfoOpData.Insert(BvdetectioninfoData);
             }
             //样本数据保存
-            string dtTime = Convert.ToDateTime(results.Date + " " + results.Time).ToString("yyyy-MM-dd HH:mm:ss");
+            string strDetectTime = Convert.ToDateTime(results.Date + " " + results.Time).ToString("yyyy-MM-dd HH:mm:ss");
             Sampleinfo sampleData = new Sampleinfo();
             SampleinfoOP sampleOpData = new SampleinfoOP();
 
-            sampleData.detecttime = dtTime;
+            sampleData.detecttime = strDetectTime;
             sampleData.sampleid = results.No;
             sampleData.bvdetectioninfoid = BvdetectioninfoKey;              
             // The value returned by Insert goes back to the caller, which passes it to the GUI as

@@ -21,24 +21,24 @@ namespace xdmgr
         /// </summary>
         public static void InitDB()
         {
-            string dbServer = xconfig.urinevet.GetDBConnect();
+            string connectInfo = xconfig.urinevet.GetDBConnect();
             string dbName = "ipu_urine";
             UDBSqliteHelper uDB = MyFactory.CreateDB();
             
             if (uDB == null)
             {
-                log4.LogError("初始化数据库失败. 连接信息：" + dbServer + "数据库名：" + dbName, null);
+                log4.LogError("初始化数据库失败. 连接信息：" + connectInfo + "数据库名：" + dbName, null);
                 return;
             }
 
             try
             {
-                uDB.Init(dbServer, dbName);
-                log4.LogInfo("数据库连接成功. 连接信息：" + dbServer + "数据库名：" + dbName, null);
+                uDB.Init(connectInfo, dbName);
+                log4.LogInfo("数据库连接成功. 连接信息：" + connectInfo + "数据库名：" + dbName, null);
             }
             catch (Exception ex)
             {
-                log4.LogError("数据库连接失败:" + ex.ToString() + "连接信息：" + dbServer + "数据库名：" + dbName, ex);
+                log4.LogError("数据库连接失败:" + ex.ToString() + "连接信息：" + connectInfo + "数据库名：" + dbName, ex);
                 
             }
         }
@@ -49,7 +49,7 @@ namespace xdmgr
 
             Urinedata dbUrine = new Urinedata();
             UrinedataOP urineop = new UrinedataOP();
-            int UrienedataKeyId = 0;
+            int urineDataKeyId = 0;
 
             // With no item results, no urine row is written. The sample is still inserted with
             // urinedataid 0, so 0 means "no test values" when reading back.
@@ -139,7 +139,7 @@ namespace xdmgr
                     }
                 }
    
-                UrienedataKeyId = urineop.Insert(dbUrine);
+                urineDataKeyId = urineop.Insert(dbUrine);
    
             }
 
@@ -147,11 +147,11 @@ namespace xdmgr
             // animaltypeid stays 0 while the raw text is still stored.
             string animalType = results.AnimalType == null ? "" : results.AnimalType.Trim();
             AnimaltypeinfoOP animaltypeop = new AnimaltypeinfoOP();
-            Animaltypeinfo animaltype = animaltypeop.ByAnimalType(animalType);
+            Animaltypeinfo animalTypeRow = animaltypeop.ByAnimalType(animalType);
             int animaltypeid = 0;
-            if(animaltype != null)
+            if(animalTypeRow != null)
             {
-                animaltypeid = animaltype.id;
+                animaltypeid = animalTypeRow.id;
             }
 
             // Date and time are joined with a space and parsed with the current culture, then
@@ -165,7 +165,7 @@ namespace xdmgr
             dbsample.sampleid = results.No;
             dbsample.animaltype = animalType;
             dbsample.animaltypeid = animaltypeid;
-            dbsample.urinedataid = UrienedataKeyId;
+            dbsample.urinedataid = urineDataKeyId;
             ret = sampleinfoop.Insert(dbsample);
 
             return ret;
