@@ -15,10 +15,10 @@ namespace xdmgr
 
  
 
-        private xclrlibs.trsfile2 objDin = null;
+        private xclrlibs.trsfile2 objTrsFile = null;
 
         /// <summary>
-        /// These fields hold the delegate objects registered with objDin, keeping them referenced
+        /// These fields hold the delegate objects registered with objTrsFile, keeping them referenced
         /// for as long as this instance lives.
         /// </summary>
         private xclrlibs.CbReceived2 cbSaveCli = null;
@@ -119,10 +119,10 @@ namespace xdmgr
             // The queue must exist before the worker starts and before the receive callback is
             // registered, since both use it.
             mListInFiles = new Dictionary<uint, List<string>>();
-            objDin = new xclrlibs.trsfile2(tcpPort);
+            objTrsFile = new xclrlibs.trsfile2(tcpPort);
 
-            objDin.SetReceivePath(sourceFilePath);
-            objDin.SetHeartBeat(true);
+            objTrsFile.SetReceivePath(sourceFilePath);
+            objTrsFile.SetHeartBeat(true);
 
             mstrUnzipPath = unZipPathRoot;
 
@@ -132,27 +132,27 @@ namespace xdmgr
 
             //接收数据的回调
             cbSaveCli = ReceivedHandler2;
-            objDin.SetReceivedCb(cbSaveCli);
+            objTrsFile.SetReceivedCb(cbSaveCli);
             //断开连接
             cbDisConnectCli = DisconnectHandler2;
-            objDin.SetDisConnectCb(cbDisConnectCli);
+            objTrsFile.SetDisConnectCb(cbDisConnectCli);
             //连接
             cbConnectCli = ConnectHandler2;
-            objDin.SetConnectCb(cbConnectCli);
+            objTrsFile.SetConnectCb(cbConnectCli);
             //通知
             cbNoticeCli = NoticeHandler2;
-            objDin.SetNoticeCb(cbNoticeCli);
+            objTrsFile.SetNoticeCb(cbNoticeCli);
 
             cbReceiveStreamCli = ReceiveStreamHandler2;
-            objDin.SetReceiveStreamCb(cbReceiveStreamCli);
+            objTrsFile.SetReceiveStreamCb(cbReceiveStreamCli);
 
             objLisIF = new LibXLis.XLisIF();
             objLisIF.Init(xconfig.common.GetTransNet_lisIP(), xconfig.common.GetTransNet_lisPort());
 
-            objDin.SetDebug(false);
+            objTrsFile.SetDebug(false);
             // Listening starts only after all callbacks and the LIS link are set up, so no event
             // arrives before its handler exists.
-            objDin.Connect();
+            objTrsFile.Connect();
             xlog.log4.LogInfo("Listening tcpPort : " + tcpPort);
         }
 
@@ -378,7 +378,7 @@ namespace xdmgr
                 if (u == 0) u = Identify.mDevTcpIDs.First().Key;
 
                 xlog.log4.LogInfo("发送:" + strData);
-                uint r = objDin.TransStream(u, ref strData, (uint)strData.Length);
+                uint r = objTrsFile.TransStream(u, ref strData, (uint)strData.Length);
                 // A return value of 0 from the transfer means failure; any other value means
                 // success.
                 ret = r == 0 ? false : true;
@@ -404,7 +404,7 @@ namespace xdmgr
                 if (u == 0) u = Identify.mDevTcpIDs.First().Key;
 
                 xlog.log4.LogInfo("发送:" + strFilePath);
-                uint r = objDin.TransFile(u, strFilePath);
+                uint r = objTrsFile.TransFile(u, strFilePath);
                 ret = r == 0 ? false : true;
                 xlog.log4.LogInfo("To" + u + "发送:" + (r == 0 ? "失败" : "成功"));
             }
