@@ -10,7 +10,7 @@ namespace xdmgr.Tests
     public class DbCommTests
     {
         [Fact]
-        public void J9_ItemsInMySql_UrineItemsReferencesAndAnimalTypesInSqlite()
+        public void ItemsInMySql_UrineItemsReferencesAndAnimalTypesInSqlite()
         {
             TestDb.Open();
             string strip = "J9" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -48,7 +48,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J7_SlResultSavedAndReadBackForTheGui()
+        public void SlResultSavedAndReadBackForTheGui()
         {
             TestDb.Open();
             string u = Uid("J7");

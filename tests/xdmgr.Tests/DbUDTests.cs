@@ -24,7 +24,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J8_ChemistryAndParticleResultsPairedReadAndDeleted()
+        public void ChemistryAndParticleResultsPairedReadAndDeleted()
         {
             TestDb.Open();
             string id = "J8" + Guid.NewGuid().ToString("N").Substring(0, 8);

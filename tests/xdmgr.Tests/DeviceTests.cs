@@ -13,7 +13,7 @@ using Xunit;
 
 namespace xdmgr.Tests
 {
-    /// <summary>J1-J5 and J12: the back end as the example starts it, with devices played over TCP and UDP.</summary>
+    /// <summary>The back end as the example starts it, with devices played over TCP and UDP.</summary>
     public class DeviceTests
     {
         public DeviceTests()
@@ -69,7 +69,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J1_StartLeavesListenerWorkerAndIdentificationRunning()
+        public void StartLeavesListenerWorkerAndIdentificationRunning()
         {
             using (var tcp = new TcpClient())
             {
@@ -87,7 +87,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J2_ConnectIdentifyAndDisconnect()
+        public void ConnectIdentifyAndDisconnect()
         {
             // Only 127.0.0.2 may link and send packages.
             var allowed = new List<int> { (int)BitConverter.ToUInt32(IPAddress.Parse("127.0.0.2").GetAddressBytes(), 0) };
@@ -120,7 +120,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J2_IdentificationFollowsTheLinkWithoutGuiConnectCallbacks()
+        public void IdentificationFollowsTheLinkWithoutGuiConnectCallbacks()
         {
             Init.mBase.SetConnectPort2(null);
             Init.mBase.SetDisconnectPort2(null);
@@ -139,7 +139,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J3_Sl1000ResultsAreStoredAndShown()
+        public void Sl1000ResultsAreStoredAndShown()
         {
             using (Device dev = Connect("127.0.0.2", "SL1000", "sl"))
             {
@@ -167,7 +167,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J4_PlusAndUdResultsArePaired()
+        public void PlusAndUdResultsArePaired()
         {
             using (Device plus = Connect("127.0.0.3", "U1600plus", "plus"))
             using (Device ud = Connect("127.0.0.4", "UD2000", "ud"))
@@ -192,7 +192,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J5_RulesGradesAndQcTargetsReachTheDevice()
+        public void RulesGradesAndQcTargetsReachTheDevice()
         {
             dbSL.SaveDryGradeVersion("D1");
             dbSL.InsertDicDryGrade(new DataSL.DicDryGInfo(0) { strItemName = "PH", iGrade = 3, strSymbolUnit = "+", strReflect = "0.7" });
@@ -224,7 +224,7 @@ namespace xdmgr.Tests
         }
 
         [Fact]
-        public void J12_ReleaseStopsTheWorker()
+        public void ReleaseStopsTheWorker()
         {
             matchbase running = Init.mBase;
             Init.mBase = new matchbase((ushort)(xconfig.sl.SLport + 10), xconfig.sl.GetPathRoot(), Path.Combine(xconfig.sl.GetPathRoot(), "Source"));

@@ -14,7 +14,7 @@ using static xconfig.sl;
 namespace xdmgr.Tests
 {
     /// <summary>
-    /// J6: stored results forwarded to the LIS, which a TcpListener on the configured port plays.
+    /// Stored results forwarded to the LIS, which a TcpListener on the configured port plays.
     /// </summary>
     public class LisTests
     {
