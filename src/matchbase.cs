@@ -343,7 +343,7 @@ namespace xdmgr
 
 
         /// <summary>
-        /// Unzips into strDisPath and returns the extracted path, or an empty string when the unzip
+        /// Unzips into strDestPath and returns the extracted path, or an empty string when the unzip
         /// throws.
         /// </summary>
         string DataUnZip(string strSourcePath, string strDestPath)
